@@ -1,0 +1,11 @@
+using Microsoft.Xna.Framework;
+
+namespace MelraRel.PopStar
+{
+    public enum ElectricEffectType
+    {
+        Line,
+        Bezier,
+        CatmullRom
+    }
+}

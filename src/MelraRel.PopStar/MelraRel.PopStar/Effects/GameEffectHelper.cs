@@ -1,0 +1,24 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace MelraRel.PopStar
+{
+    internal interface MoveObj : IDisposable
+    {
+        float t {get;set;}
+        bool IsStatic { get; set; }
+        bool IsComplete { get; set; }
+        float Speed { get; set; }
+
+        SpriteEffects Effects { get; set; }
+        
+        MoveReslut Run(TimeSpan elapsedTime);
+    }
+
+    internal struct MoveReslut
+    {
+        public Vector2 Position;
+        public float Roation;
+    }
+}
