@@ -1,0 +1,13 @@
+using Xunit;
+
+namespace RoundyPop.Tests
+{
+    public class BuildTests
+    {
+        [Fact]
+        public void TheGameAssemblyLoads()
+        {
+            Assert.NotNull(typeof(Android.Host.Program).Assembly);
+        }
+    }
+}
