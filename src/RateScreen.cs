@@ -11,7 +11,6 @@ using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using MelraRel.Android.GameFramework.XNA.Graphics.Graphic2D;
 using MelraRel.Android.GameFramework.XNA.GameServiceModels;
-using MelraRel.Android.GameFramework.XNA.GameService;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 

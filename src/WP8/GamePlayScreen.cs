@@ -10,13 +10,8 @@ using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using MelraRel.Android.GameFramework.XNA.Graphics.Graphic2D;
-using MelraRel.Android.GameFramework.XNA.Sprite;
-using MelraRel.Android.GameFramework.XNA.Sprite.SpriteExtend;
 using MelraRel.Android.GameFramework.UI.Control;
-using MelraRel.Android.GameFramework.InputProvider;
-using MelraRel.Android.GameFramework.Web.Facebook;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.XNA.Collider;
 
 namespace MelraRel.PopStar
 {

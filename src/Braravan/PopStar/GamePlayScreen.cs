@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Animation;
-using MelraRel.Android.GameFramework.Dialog;
-using MelraRel.Android.GameFramework.Media;
-using MelraRel.Android.GameFramework.Storage;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
-using MelraRel.Android.GameFramework.Util;
 using MelraRel.Android.GameFramework.XNA;
 
 using Microsoft.Xna.Framework;

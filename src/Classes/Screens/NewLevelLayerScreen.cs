@@ -6,7 +6,6 @@ using MelraRel.Android.GameFramework.UI.Control;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using MelraRel.Android.GameFramework.XNA.Graphics;
-using MelraRel.Android.GameFramework.XNA.Audio;
 using MelraRel.Android.GameFramework;
 using Microsoft.Xna.Framework.Content;
 using MelraRel.Android.GameFramework.XNA.Graphics.Graphic2D;

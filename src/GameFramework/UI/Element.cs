@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using MelraRel.Android.GameFramework.XNA.Effects;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 
 namespace MelraRel.Android.GameFramework.UI
@@ -9,6 +11,8 @@ namespace MelraRel.Android.GameFramework.UI
     /// </summary>
     public class Element
     {
+        private readonly List<AEEffect> effects = new List<AEEffect>();
+
         public Element()
         {
             Visible = true;
@@ -23,10 +27,37 @@ namespace MelraRel.Android.GameFramework.UI
 
         public bool Enabled { get; set; }
 
+        /// <summary>Drawn and touched in the coordinates of the screen, not offset by its parent's position.</summary>
+        public bool ParentMatrixDisabled { get; set; }
+
         /// <summary>The game the element is shown in, set when it is added to a screen or layer.</summary>
         public object Context { get; set; }
 
         public Element Parent { get; internal set; }
+
+        /// <summary>Starts an effect on this element; it runs as the element updates, until it ends or is removed.</summary>
+        public void ApplyEffects(AEEffect effect)
+        {
+            effect.Reset();
+            effects.Remove(effect);
+            effects.Add(effect);
+        }
+
+        public void RemoveEffects(AEEffect effect)
+        {
+            effects.Remove(effect);
+        }
+
+        protected void UpdateEffects(TimeSpan elapsedTime)
+        {
+            foreach (AEEffect effect in effects.ToArray())
+            {
+                if (effect.Update(this, elapsedTime))
+                {
+                    effects.Remove(effect);
+                }
+            }
+        }
 
         public virtual void Update(TimeSpan elapsedTime, TimeSpan totalTime)
         {

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 using System;
 using System.ComponentModel;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Content;
 using MelraRel.Android.GameFramework.Input;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;

@@ -1,12 +1,8 @@
 using Android.App;
 using Android.Content;
-using Android.Database;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;
-using Android.Webkit;
-using Android.Widget;
-using Java.Interop;
 
 namespace com.android.vending.billing
 {

@@ -392,7 +392,7 @@ namespace MelraRel.PopStar
             }
         }
 
-        public bool CheckInput(Vector2 position, Input.InputType type, int touchLocationId, out bool cancel)
+        public bool CheckInput(Vector2 position, Android.GameFramework.Input.InputType type, int touchLocationId, out bool cancel)
         {
             bool isIn = false;
             TouchEventArgs touchArgs = new TouchEventArgs(position);
@@ -419,11 +419,11 @@ namespace MelraRel.PopStar
                 isIn = true;
                 switch (type)
                 {
-                    case Input.InputType.Moved:
+                    case Android.GameFramework.Input.InputType.Moved:
                         if (Moved != null)
                             Moved(this, touchArgs);
                         break;
-                    case Input.InputType.Pressed:
+                    case Android.GameFramework.Input.InputType.Pressed:
                         this.touchLocationId = touchLocationId;
                         Selected = true;
                         if (auto)
@@ -435,7 +435,7 @@ namespace MelraRel.PopStar
                         if (!IsSwitch)
                             State = true;
                         break;
-                    case Input.InputType.Released:
+                    case Android.GameFramework.Input.InputType.Released:
                         this.touchLocationId = -1;
                         if (!IsSwitch)
                             State = false;

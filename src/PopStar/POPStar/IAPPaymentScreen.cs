@@ -1,12 +1,10 @@
 using System;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.Input;
-using MelraRel.Android.GameFramework.Sprites;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.Effects;
-using MelraRel.Android.GameFramework.XNA.Extensions;
 using MelraRel.Android.GameFramework.XNA.GameServiceModels;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -17,8 +15,6 @@ using Android.App;
 using Android.Content;
 using System.Linq;
 using System.ComponentModel;
-using MelraRel.Android.GameFramework.XNA.Extensions.Sprites;
-using MelraRel.Android.GameFramework.Input.Gestures;
 using Newtonsoft.Json.Linq;
 namespace MelraRel.PopStar
 {
@@ -39,7 +35,7 @@ namespace MelraRel.PopStar
         private Texture2D buttonBuyOnTexture;
 
         private Layer productListLayer;
-        private UI.Control.Label lblCoin;
+        private Label lblCoin;
         private Button buttonRefresh;
         int headerHeight = 0;
 
@@ -106,13 +102,13 @@ namespace MelraRel.PopStar
             Layer headerLayer = CreateLayer();
             headerLayer.ZIndex = 2;
 
-            headerLayer.AddChild(new UI.Control.Label()
+            headerLayer.AddChild(new Label()
             {
                 Position = new Vector2(298, 5),
                 Background = contentManager.Load<Texture2D>("Textures\\Store\\coin"),
             });
 
-            lblCoin = new UI.Control.Label()
+            lblCoin = new Label()
             {
                 Text = Convert.ToString(PopStarGame.Current.variableBank.coins),
                 Font = font36bold,
@@ -121,7 +117,7 @@ namespace MelraRel.PopStar
             };
             headerLayer.AddChild(lblCoin);
 
-            headerLayer.AddChild(new UI.Control.Label()
+            headerLayer.AddChild(new Label()
             {
                 Position = new Vector2(143, 45),
                 Background = contentManager.Load<Texture2D>("Textures\\Store\\store"+ (PopStarGame.Current.Language == PopStarGame.Lan.ch ? "_chn" : "")),

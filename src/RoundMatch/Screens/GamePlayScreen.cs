@@ -5,8 +5,6 @@ using System.Runtime.Serialization.Json;
 using Newtonsoft.Json.Linq;
 
 using Android.Content;
-using Android.Preferences;
-using Android.Widget;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -15,8 +13,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Graphics;
-using MelraRel.Android.GameFramework.GameCenter;
 using MelraRel.Android.GameFramework.XNA.GameCenter;
 using MelraRel.Android.GameFramework.XNA.GameCenter.Models;
 using MelraRel.Android.GameFramework.UI;

@@ -1,13 +1,9 @@
 using System;
 using System.Timers;
 using MelraRel.Android.GameFramework;
-using MelraRel.Android.GameFramework.Audio;
-using MelraRel.Android.GameFramework.Graphics;
-using MelraRel.Android.GameFramework.Network;
 using MelraRel.Android.GameFramework.UI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using MelraRel.Android.GameFramework.Xna;
 
 namespace MelraRel.PopStar
 {

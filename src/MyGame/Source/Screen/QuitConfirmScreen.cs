@@ -1,4 +1,3 @@
-using Android.Net;
 
 using System;
 

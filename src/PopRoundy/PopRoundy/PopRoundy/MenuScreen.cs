@@ -6,7 +6,6 @@ using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.AEHighScore;
-using MelraRel.Android.GameFramework.XNA.UI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;

@@ -8,7 +8,6 @@ using MelraRel.Android.GameFramework.Sprite;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 using MelraRel.Android.GameFramework.XNA;
 using Microsoft.Xna.Framework.Input;
-using Artwork.Engine.Framework.XNA.Types;
 
 
 namespace MelraRel.PopStar

@@ -10,6 +10,10 @@ namespace MelraRel.PopStar
         Pause=5,//　暂停中　 
         ToSaveMe=6,
         Undo = 7,       //回滚
-        GameOver=8
+        GameOver=8,
+        Roll=9,
+        None=10,
+        Paused=11,
+        Animation=12
     }
 }

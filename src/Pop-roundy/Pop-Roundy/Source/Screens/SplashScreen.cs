@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using MelraRel.Android.GameFramework.UI;
-using MelraRel.Android.GameFramework.DataPersistence;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.Sprite;

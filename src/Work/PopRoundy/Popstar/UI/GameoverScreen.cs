@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.XNA;
 using MelraRel.Android.GameFramework.XNA.Graphics;
-using MelraRel.Android.GameFramework.XNA.UI;
 using MelraRel.Android.GameFramework.XNA.Ad.Helpers;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;

@@ -8,7 +8,6 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.XNA.Effects;
-using MelraRel.Android.GameFramework.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -9,7 +9,6 @@ using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.Android.GameFramework.XNA.Effects;
-using MelraRel.Android.GameFramework.XNA.Sprites;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using MelraRel.Android.GameFramework.XNA;

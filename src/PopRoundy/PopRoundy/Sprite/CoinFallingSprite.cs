@@ -1,0 +1,45 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using MelraRel.Android.GameFramework.Sprite;
+
+namespace MelraRel.PopStar
+{
+    /// <summary>
+    /// Oh My God 时从画面上方落下的金币
+    /// </summary>
+    public class CoinFallingSprite : Sprite
+    {
+        /// <summary>
+        /// 重力加速度 (像素/秒²)
+        /// </summary>
+        const float GRAVITY = 600f;
+
+        float speed;
+
+        public CoinFallingSprite(Vector2 position, Texture2D texture)
+        {
+            // 金币图是一排正方形的帧
+            Texture = texture;
+            FrameSize = new Point(texture.Height, texture.Height);
+            SheetSize = new Point(texture.Width / texture.Height, 1);
+            TimeSpanPerFrame = TimeSpan.FromMilliseconds(60);
+            IsFrameLoop = true;
+            Origin = new Vector2(texture.Height / 2f, texture.Height / 2f);
+            Position = position;
+            speed = RandomFocatry.ARandomB(100f, 300f);
+        }
+
+        /// <summary>
+        /// 下落, 落出画面后返回 true
+        /// </summary>
+        public new bool Update(TimeSpan elapsedTime, TimeSpan totalTime)
+        {
+            float t = (float)elapsedTime.TotalSeconds;
+            speed += GRAVITY * t;
+            Position += new Vector2(0, speed * t);
+            base.Update(elapsedTime, totalTime);
+            return Position.Y - Origin.Y > 800;
+        }
+    }
+}
