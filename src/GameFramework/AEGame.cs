@@ -21,6 +21,14 @@ namespace MelraRel.Android.GameFramework
         {
             current = this;
             Graphics = new GraphicsDeviceManager(this);
+            // DesktopGL: the phone's full screen is a 480×800 window here, and an X server may have no multisampled
+            // GL visual (Xvfb has none), so the device is made without one.
+            Graphics.PreparingDeviceSettings += (sender, e) =>
+            {
+                Graphics.IsFullScreen = false;
+                e.GraphicsDeviceInformation.PresentationParameters.IsFullScreen = false;
+                e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 0;
+            };
             Screens = new ScreenManager(this);
             BackgroundContent = new BackgroundContentLoader(this);
         }
