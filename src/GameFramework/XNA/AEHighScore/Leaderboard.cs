@@ -49,10 +49,11 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
 		public int HighScoreAppId { get; set; }
 
 		/// <summary>
-		/// Connects to the high score server as the app HighScoreAppId.
+		/// Reads the local store and connects to the high score server as the app HighScoreAppId.
 		/// </summary>
 		public void Initialize ()
 		{
+			stateManager = new StateManager (LEADERBOARD_DIRECTORY);
 			server = HighScoreServer.Connect (HighScoreAppId);
 		}
 
