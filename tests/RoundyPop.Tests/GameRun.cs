@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using MelraRel.Android.GameFramework.UI;
+using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.PopStar;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -91,16 +92,21 @@ namespace RoundyPop.Tests
 
         private void Touch(TouchLocationState state, float x, float y)
         {
-            object window = typeof(TouchPanel).GetProperty("PrimaryWindow", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            object touchState = window.GetType().GetProperty("TouchPanelState", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
-            touchState.GetType().GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Instance, null,
+            typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Static, null,
                 new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null)
-                .Invoke(touchState, new object[] { 1, state, new Vector2(x, y) });
+                .Invoke(null, new object[] { 1, state, new Vector2(x, y) });
         }
 
         public void Dispose()
         {
             Game.Dispose();
+        }
+
+        /// <summary>The labels (and buttons) of all the screen's layers, layer by layer in the order they were added.</summary>
+        public static IEnumerable<Label> Labels(GameScreen screen)
+        {
+            var layers = (IEnumerable<Layer>)typeof(GameScreen).GetField("layers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+            return layers.SelectMany(l => l.Children).OfType<Label>().ToList();
         }
     }
 }
