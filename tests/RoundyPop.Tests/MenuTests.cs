@@ -18,5 +18,20 @@ namespace RoundyPop.Tests
                 Assert.Same(menu, run.WaitFor<MenuScreen>(60));
             }
         }
+
+        [Fact]
+        public void ExitOnTheQuitScreenEndsTheGame()
+        {
+            using (var run = new GameRun())
+            {
+                bool exiting = false;
+                run.Game.Exiting += (sender, e) => exiting = true;
+                run.WaitFor<MenuScreen>();
+                run.Back();
+                run.WaitFor<QuitConfirmScreen>(30);
+                run.Tap(240, 550);
+                Assert.True(exiting);
+            }
+        }
     }
 }
