@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using MelraRel.Android.GameFramework.UI;
+using MelraRel.Android.GameFramework.XNA.GameCenter;
 using MelraRel.Android.GameFramework.XNA.GameCenter.Models;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 
@@ -78,6 +79,11 @@ namespace MelraRel.Android.GameFramework
         {
             spriteBatch = new AESpriteBatch(GraphicsDevice);
             base.Initialize();
+
+            if (GameCenterEnabled)
+            {
+                GameCenterManager.Current.Start();
+            }
 
             StateManager service = new StateManager("__GameService");
             service.Set<int>("LaunchCount", service.Get<int>("LaunchCount") + 1);
