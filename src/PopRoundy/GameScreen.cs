@@ -23,6 +23,7 @@ namespace MelraRel.PopStar
 
             BackKeyPressed += GamePlayScreen_BackKeyPressed;
             this.Pressed += GamePlayScreen_Pressed;
+            global::MelraRel.Android.GameFramework.XNA.GameCenter.GameCenterManager.Current.LoginSucceed += Current_LoginSucceed;
 
             contentManager = new ContentManager(PopStarGame.Current.Services, "Content");
 

@@ -17,6 +17,7 @@ using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
 using MelraRel.Android.GameFramework.XNA;
+using MelraRel.Android.GameFramework.XNA.GameCenter;
 using MelraRel.Android.GameFramework.XNA.GameCenter.Models;
 using Android.App;
 using Android.OS;
@@ -59,6 +60,8 @@ namespace MelraRel.PopStar
             UpdateCheck = true;
 
             GameCenterEnabled = true;
+            GameCenterManager.Current.MessageReceived += Current_MessageReceived;
+            GameCenterManager.Current.ErrorHandler += Current_ErrorHandler;
         }
 
         protected override void Initialize()
