@@ -26,6 +26,10 @@ namespace RoundyPop.Tests
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "roundypop-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            // PopStarGame.Initialize adds to these static lists: each run starts with them empty, as a new process does
+            Config.Vector2s.Clear();
+            Config.Vector2g.Clear();
+            Config.Vector2l.Clear();
             Activity = new BubbleActivity();
             Game = Activity.CreateGame();
             Game.RunOneFrame();
@@ -91,8 +95,8 @@ namespace RoundyPop.Tests
 
         private void Touch(TouchLocationState state, float x, float y)
         {
-            object window = typeof(TouchPanel).GetProperty("PrimaryWindow", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            object touchState = window.GetType().GetProperty("TouchPanelState", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+            object window = typeof(TouchPanel).GetField("PrimaryWindow", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object touchState = typeof(GameWindow).GetField("TouchPanelState", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
             touchState.GetType().GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Instance, null,
                 new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null)
                 .Invoke(touchState, new object[] { 1, state, new Vector2(x, y) });
