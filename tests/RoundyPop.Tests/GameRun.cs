@@ -27,6 +27,10 @@ namespace RoundyPop.Tests
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "roundypop-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            // PopStarGame.Initialize adds to these static lists: each run starts with them empty, as a new process does
+            Config.Vector2s.Clear();
+            Config.Vector2g.Clear();
+            Config.Vector2l.Clear();
             Activity = new BubbleActivity();
             Game = Activity.CreateGame();
             Game.RunOneFrame();
