@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.PopStar;
 using Microsoft.Xna.Framework;
@@ -96,6 +97,54 @@ namespace RoundyPop.Tests
             touchState.GetType().GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Instance, null,
                 new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null)
                 .Invoke(touchState, new object[] { 1, state, new Vector2(x, y) });
+        }
+
+        /// <summary>Play from the menu (the first time through the help, closed with back) until a level's board is in play.</summary>
+        public GamePlayScreen PlayToBoard()
+        {
+            WaitFor<MenuScreen>();
+            Frames(30);
+            Tap(240, 540);
+            WaitFor<HelpScreen>(60);
+            Back();
+            Until(() => Top is GamePlayScreen && Bank.state == GameState.Playing, 900);
+            return (GamePlayScreen)Top;
+        }
+
+        public VariableBank Bank
+        {
+            get { return PopStarGame.Current.variableBank; }
+        }
+
+        /// <summary>
+        /// Lays the board out, rows from the top, one letter a column (r b g y p; '.' is empty), through the game's own
+        /// save (saveJewels) and continue (a new GamePlayScreen with isContinue), as Pause→Menu→Continue does.
+        /// </summary>
+        public GamePlayScreen SetBoard(GamePlayScreen gps, params string[] rows)
+        {
+            gps.saveJewels();
+            string[] names = { "red", "blue", "green", "yellow", "pink" };
+            for (int i = 0; i < 10; i++)
+            {
+                for (int j = 0; j < 10; j++)
+                {
+                    RoundyBank rb = StateManager.Shared.Get<RoundyBank>("roundy_" + (i * 10 + j));
+                    int k = "rbgyp".IndexOf(rows[i][j]);
+                    rb.jewels_row = k < 0 ? -1 : i;
+                    rb.jewels_col = k < 0 ? -1 : j;
+                    rb.jewName = rb.TextureName = names[Math.Max(k, 0)];
+                }
+            }
+            Bank.lastState = GameState.Playing;
+            gps.Navigate(new GamePlayScreen(), new NavigationParameter("isContinue", true));
+            Frames(2);
+            return (GamePlayScreen)Top;
+        }
+
+        /// <summary>The centre of a board cell (48 px squares under the top bar at y 137).</summary>
+        public void TapCell(int row, int col)
+        {
+            Tap(col * 48 + 24, 137 + row * 48 + 24);
         }
 
         public void Dispose()
