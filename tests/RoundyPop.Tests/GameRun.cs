@@ -91,8 +91,8 @@ namespace RoundyPop.Tests
 
         private void Touch(TouchLocationState state, float x, float y)
         {
-            object window = typeof(TouchPanel).GetProperty("PrimaryWindow", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            object touchState = window.GetType().GetProperty("TouchPanelState", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+            object window = Game.Window;
+            object touchState = typeof(GameWindow).GetField("TouchPanelState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
             touchState.GetType().GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Instance, null,
                 new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null)
                 .Invoke(touchState, new object[] { 1, state, new Vector2(x, y) });
