@@ -1,0 +1,77 @@
+using System.Linq;
+using MelraRel.PopStar;
+using Xunit;
+
+namespace RoundyPop.Tests
+{
+    public class UndoBombTests
+    {
+        [Fact]
+        public void UndoTakesItsCoinsAndBringsBackTheBoardAndScore()
+        {
+            using (var run = new GameRun())
+            {
+                GamePlayScreen play = Level.Start(run);
+                VariableBank bank = PopStarGame.Current.variableBank;
+                string board = Level.Board(play);
+                int coins = bank.coins;
+                Level.PopAnyGroup(run, play);
+                Assert.True(bank.score > 0);
+
+                run.Tap(428, 680);
+                Assert.Equal(GameState.Undo, bank.state);
+                run.Tap(304, 418);
+                run.WaitFor<AchievementScreen>(300);
+                run.Back();
+                Level.Settle(run, play);
+                Assert.Equal(board, Level.Board(play));
+                Assert.Equal(0, bank.score);
+                Assert.Equal(coins - 10, bank.coins);
+            }
+        }
+
+        [Fact]
+        public void TheBombRemovesOneRoundyForItsPriceAndNoPoints()
+        {
+            using (var run = new GameRun())
+            {
+                GamePlayScreen play = Level.Start(run);
+                VariableBank bank = PopStarGame.Current.variableBank;
+                int coins = bank.coins;
+
+                run.Tap(331, 684);
+                Assert.True(bank.isBomb);
+                Level.TapCell(run, 5, 5);
+                run.Until(() => bank.steps == 1);
+                Level.Settle(run, play);
+                Assert.Equal(99, Level.Board(play).Split(',').Count(c => c != "-"));
+                Assert.Equal(coins - 5, bank.coins);
+                Assert.Equal(0, bank.score);
+                Assert.False(bank.isBomb);
+            }
+        }
+
+        [Fact]
+        public void TooFewCoinsForTheBombPopTheCoinNotEnoughScreenWithoutCharging()
+        {
+            using (var run = new GameRun())
+            {
+                GamePlayScreen play = Level.Start(run);
+                VariableBank bank = PopStarGame.Current.variableBank;
+                bank.coins = 3;
+                string board = Level.Board(play);
+
+                run.Tap(331, 684);
+                Level.TapCell(run, 5, 5);
+                run.WaitFor<CoinNotEnoughScreen>(30);
+                Assert.Equal(3, bank.coins);
+                run.Back();
+                Assert.Same(play, run.WaitFor<GamePlayScreen>(60));
+                run.Frames(30);
+                Assert.Equal(board, Level.Board(play));
+                Assert.Equal(3, bank.coins);
+                Assert.Equal(0, bank.steps);
+            }
+        }
+    }
+}
