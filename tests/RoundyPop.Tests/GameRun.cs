@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.UI;
 using MelraRel.Android.GameFramework.UI.Control;
 using MelraRel.PopStar;
@@ -27,6 +28,8 @@ namespace RoundyPop.Tests
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "roundypop-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            // A restart reads the store from its file, as a new process does.
+            typeof(StateManager).GetField("shared", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Activity = new BubbleActivity();
             Game = Activity.CreateGame();
             Game.RunOneFrame();
@@ -107,6 +110,62 @@ namespace RoundyPop.Tests
         {
             var layers = (IEnumerable<Layer>)typeof(GameScreen).GetField("layers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
             return layers.SelectMany(l => l.Children).OfType<Label>().ToList();
+        }
+
+        /// <summary>The pieces on the game board by row and column (their texture names; null where empty).</summary>
+        public string[,] Board()
+        {
+            object screen = Game.Screens.GetScreen("GamePlayScreen");
+            Array jewels = (Array)typeof(GamePlayScreen).GetField("jewels_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+            string[,] board = new string[10, 10];
+            for (int r = 0; r < 10; r++)
+            {
+                for (int c = 0; c < 10; c++)
+                {
+                    object piece = jewels.GetValue(r, c);
+                    board[r, c] = piece == null ? null : (string)piece.GetType().GetField("TextureName").GetValue(piece);
+                }
+            }
+            return board;
+        }
+
+        /// <summary>No piece of the board is coming in, falling, moving or going.</summary>
+        private bool BoardSettled()
+        {
+            object screen = Game.Screens.GetScreen("GamePlayScreen");
+            foreach (object piece in (Array)typeof(GamePlayScreen).GetField("jewels_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen))
+            {
+                if (piece != null && (piece.GetType().GetField("state").GetValue(piece).ToString() != "Normal" || (bool)piece.GetType().GetField("isDispearing").GetValue(piece)))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Once the board has settled, taps twice (select, then pop) on a piece that has a neighbour of its colour on its
+        /// right or below, and steps until the pop is over (the Undo button is enabled again).
+        /// </summary>
+        public void PopAGroup()
+        {
+            Until(BoardSettled, 300);
+            string[,] board = Board();
+            for (int r = 0; r < 10; r++)
+            {
+                for (int c = 0; c < 10; c++)
+                {
+                    if (board[r, c] != null && ((c < 9 && board[r, c] == board[r, c + 1]) || (r < 9 && board[r, c] == board[r + 1, c])))
+                    {
+                        Tap(c * 48 + 24, 137 + r * 48 + 24);
+                        Tap(c * 48 + 24, 137 + r * 48 + 24);
+                        Button undo = (Button)typeof(GamePlayScreen).GetField("UndoButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.Screens.GetScreen("GamePlayScreen"));
+                        Until(() => undo.Enabled, 300);
+                        return;
+                    }
+                }
+            }
+            Assert.Fail("no group to pop");
         }
     }
 }
