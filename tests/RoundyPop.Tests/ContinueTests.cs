@@ -11,18 +11,6 @@ namespace RoundyPop.Tests
             get { return PopStarGame.Current.variableBank; }
         }
 
-        /// <summary>Play on a fresh install: the help screen comes first, and back from it starts the game.</summary>
-        private static void StartGame(GameRun run)
-        {
-            run.WaitFor<MenuScreen>();
-            run.Frames(60);
-            run.Tap(240, 540);
-            run.WaitFor<HelpScreen>(60);
-            run.Back();
-            run.WaitFor<GamePlayScreen>(60);
-            run.Until(() => Bank.state == GameState.Playing, 300);
-        }
-
         /// <summary>The menu's Continue: the level map closes by itself and the game comes back.</summary>
         private static void Continue(GameRun run, GameState state)
         {
@@ -41,7 +29,7 @@ namespace RoundyPop.Tests
             int score, level, coins;
             using (var run = new GameRun())
             {
-                StartGame(run);
+                run.StartNewGame();
                 run.PopAGroup();
                 run.Tap(430, 680);
                 run.Until(() => Bank.state == GameState.Undo, 30);
@@ -65,7 +53,7 @@ namespace RoundyPop.Tests
         {
             using (var run = new GameRun())
             {
-                StartGame(run);
+                run.StartNewGame();
                 run.PopAGroup();
                 string[,] board = run.Board();
                 int score = Bank.score;
@@ -76,6 +64,48 @@ namespace RoundyPop.Tests
                 Continue(run, GameState.Playing);
                 Assert.Equal(board, run.Board());
                 Assert.Equal(score, Bank.score);
+            }
+        }
+
+        [Fact]
+        public void AnOldSaveIsMigratedAtTheFirstLaunchAndContinued()
+        {
+            string folder;
+            string[,] board;
+            using (var run = new GameRun())
+            {
+                run.StartNewGame();
+                run.PopAGroup();
+                board = run.Board();
+                run.Activity.PerformPause();
+                folder = run.DataFolder;
+            }
+            // The previous version's save: roundy_<n> by running index, no board position, "purple" roundies.
+            string colour = board[9, 0];
+            var store = new StateManager("Shared");
+            for (int i = 0; i < 100; i++)
+            {
+                RoundyBank bank = store.Get<RoundyBank>("roundy_" + i);
+                bank.jewels_row = bank.jewels_col = -1;
+                if (bank.TextureName == colour)
+                {
+                    bank.TextureName = bank.jewName = "purple";
+                }
+            }
+            store.Remove("RestoredFromPreviousVersion");
+            store.Save();
+            for (int r = 0; r < 10; r++)
+            {
+                for (int c = 0; c < 10; c++)
+                {
+                    board[r, c] = board[r, c] == colour ? "lpurple" : board[r, c];
+                }
+            }
+            using (var run = new GameRun(folder))
+            {
+                Continue(run, GameState.Playing);
+                Assert.Equal(board, run.Board());
+                Assert.True(StateManager.Shared.Get<bool>("RestoredFromPreviousVersion"));
             }
         }
     }

@@ -144,23 +144,23 @@ namespace RoundyPop.Tests
         }
 
         /// <summary>
-        /// Once the board has settled, taps twice (select, then pop) on a piece that has a neighbour of its colour on its
-        /// right or below, and steps until the pop is over (the Undo button is enabled again).
+        /// Once the board has settled, taps twice (select, then pop) on the lowest piece that has a neighbour of its colour
+        /// on its right or above, and steps until the pop is over (the Undo button is enabled again, the score counted up).
         /// </summary>
         public void PopAGroup()
         {
             Until(BoardSettled, 300);
             string[,] board = Board();
-            for (int r = 0; r < 10; r++)
+            for (int r = 9; r >= 0; r--)
             {
                 for (int c = 0; c < 10; c++)
                 {
-                    if (board[r, c] != null && ((c < 9 && board[r, c] == board[r, c + 1]) || (r < 9 && board[r, c] == board[r + 1, c])))
+                    if (board[r, c] != null && ((c < 9 && board[r, c] == board[r, c + 1]) || (r > 0 && board[r, c] == board[r - 1, c])))
                     {
                         Tap(c * 48 + 24, 137 + r * 48 + 24);
                         Tap(c * 48 + 24, 137 + r * 48 + 24);
                         Button undo = (Button)typeof(GamePlayScreen).GetField("UndoButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.Screens.GetScreen("GamePlayScreen"));
-                        Until(() => undo.Enabled, 300);
+                        Until(() => undo.Enabled && BoardSettled() && PopStarGame.Current.variableBank.scoreWillAdd == 0, 300);
                         return;
                     }
                 }
