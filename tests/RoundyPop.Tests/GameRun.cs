@@ -10,6 +10,7 @@ using MelraRel.PopStar;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -153,6 +154,8 @@ namespace RoundyPop.Tests
 
         public void Dispose()
         {
+            // The process ends with the game: its song stops (the next game would otherwise take it for another app's music).
+            MediaPlayer.Stop();
             Game.Dispose();
         }
 
