@@ -27,7 +27,7 @@ namespace RoundyPop.Tests
         {
             using (var run = new GameRun())
             {
-                run.StartNewGame();
+                run.PlayToBoard();
                 Undo(run);
                 run.WaitFor<AchievementScreen>(10);
                 Assert.Equal(AchievementScreen.UNDO_1, Bank.achievementType);

@@ -29,7 +29,7 @@ namespace RoundyPop.Tests
             int score, level, coins;
             using (var run = new GameRun())
             {
-                run.StartNewGame();
+                run.PlayToBoard();
                 run.PopAGroup();
                 run.Tap(430, 680);
                 run.Until(() => Bank.state == GameState.Undo, 30);
@@ -53,7 +53,7 @@ namespace RoundyPop.Tests
         {
             using (var run = new GameRun())
             {
-                run.StartNewGame();
+                run.PlayToBoard();
                 run.PopAGroup();
                 string[,] board = run.Board();
                 int score = Bank.score;
@@ -74,7 +74,7 @@ namespace RoundyPop.Tests
             string[,] board;
             using (var run = new GameRun())
             {
-                run.StartNewGame();
+                run.PlayToBoard();
                 run.PopAGroup();
                 board = run.Board();
                 run.Activity.PerformPause();

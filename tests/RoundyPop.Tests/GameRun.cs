@@ -221,17 +221,5 @@ namespace RoundyPop.Tests
             }
             Assert.Fail("no group to pop");
         }
-
-        /// <summary>Play on a fresh install: the help screen comes first, and back from it starts the game.</summary>
-        public void StartNewGame()
-        {
-            WaitFor<MenuScreen>();
-            Frames(60);
-            Tap(240, 540);
-            WaitFor<HelpScreen>(60);
-            Back();
-            WaitFor<GamePlayScreen>(60);
-            Until(() => PopStarGame.Current.variableBank.state == GameState.Playing, 300);
-        }
     }
 }

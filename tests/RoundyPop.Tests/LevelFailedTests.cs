@@ -18,7 +18,7 @@ namespace RoundyPop.Tests
                 GamePlayScreen play = Level.Start(run);
                 VariableBank bank = PopStarGame.Current.variableBank;
                 string board = Level.Board(play);
-                Level.PopAnyGroup(run, play);
+                run.PopAGroup();
                 Assert.NotEqual(board, Level.Board(play));
                 int coins = bank.coins, score = bank.score - bank.scoreLevel;
                 Level.Fail(run, play);
@@ -39,7 +39,7 @@ namespace RoundyPop.Tests
             {
                 GamePlayScreen play = Level.Start(run);
                 VariableBank bank = PopStarGame.Current.variableBank;
-                Level.PopAnyGroup(run, play);
+                run.PopAGroup();
                 int score = bank.score;
                 Level.Fail(run, play);
 
@@ -60,12 +60,7 @@ namespace RoundyPop.Tests
     {
         public static GamePlayScreen Start(GameRun run)
         {
-            run.WaitFor<MenuScreen>();
-            run.Frames(60);
-            run.Tap(240, 540);
-            run.WaitFor<HelpScreen>(60);
-            run.Back();
-            GamePlayScreen play = run.WaitFor<GamePlayScreen>(120);
+            GamePlayScreen play = run.PlayToBoard();
             Settle(run, play);
             return play;
         }
@@ -96,38 +91,12 @@ namespace RoundyPop.Tests
             return string.Join(",", Jewels(play).Cast<object>().Select(r => r == null ? "-" : (string)Field(r, "jewName")));
         }
 
-        public static void TapCell(GameRun run, int row, int col)
-        {
-            run.Tap(24 + 48 * col, 161 + 48 * row);
-        }
-
         /// <summary>Waits until the game is in play with every roundy at rest in its cell.</summary>
         public static void Settle(GameRun run, GamePlayScreen play)
         {
             run.Until(() => PopStarGame.Current.variableBank.state == GameState.Playing
                 && PopStarGame.Current.variableBank.scoreWillAdd == 0
                 && Jewels(play).Cast<object>().All(r => r == null || ((int)Field(r, "state") == 1 && !(bool)Field(r, "isDispearing"))), 300);
-        }
-
-        /// <summary>Taps twice on the first roundy that has a neighbour of its colour, and waits for the pop.</summary>
-        public static void PopAnyGroup(GameRun run, GamePlayScreen play)
-        {
-            object[,] j = Jewels(play);
-            for (int row = 0; row < 10; row++)
-            {
-                for (int col = 0; col < 9; col++)
-                {
-                    if (j[row, col] != null && j[row, col + 1] != null && Equals(Field(j[row, col], "jewName"), Field(j[row, col + 1], "jewName")))
-                    {
-                        TapCell(run, row, col);
-                        TapCell(run, row, col);
-                        run.Until(() => PopStarGame.Current.variableBank.steps > 0);
-                        Settle(run, play);
-                        return;
-                    }
-                }
-            }
-            Assert.Fail("no group in a row");
         }
 
         /// <summary>Ends the level below its target as the game does when no group is left, and waits for the Save Me panel.</summary>

@@ -15,7 +15,7 @@ namespace RoundyPop.Tests
                 VariableBank bank = PopStarGame.Current.variableBank;
                 string board = Level.Board(play);
                 int coins = bank.coins;
-                Level.PopAnyGroup(run, play);
+                run.PopAGroup();
                 Assert.True(bank.score > 0);
 
                 run.Tap(428, 680);
@@ -41,7 +41,7 @@ namespace RoundyPop.Tests
 
                 run.Tap(331, 684);
                 Assert.True(bank.isBomb);
-                Level.TapCell(run, 5, 5);
+                run.TapCell(5, 5);
                 run.Until(() => bank.steps == 1);
                 Level.Settle(run, play);
                 Assert.Equal(99, Level.Board(play).Split(',').Count(c => c != "-"));
@@ -62,7 +62,7 @@ namespace RoundyPop.Tests
                 string board = Level.Board(play);
 
                 run.Tap(331, 684);
-                Level.TapCell(run, 5, 5);
+                run.TapCell(5, 5);
                 run.WaitFor<CoinNotEnoughScreen>(30);
                 Assert.Equal(3, bank.coins);
                 run.Back();
