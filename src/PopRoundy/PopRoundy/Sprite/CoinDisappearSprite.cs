@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using MelraRel.Android.GameFramework.Sprite;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 
 namespace MelraRel.PopStar
@@ -9,13 +8,8 @@ namespace MelraRel.PopStar
     /// <summary>
     /// 花费金币时从画面下方的金币数蹦出、落出画面消失的金币
     /// </summary>
-    public class CoinDisappearSprite : Sprite
+    public class CoinDisappearSprite : CoinSheetSprite
     {
-        /// <summary>
-        /// 画面下方金币数的位置
-        /// </summary>
-        static readonly Vector2 COIN_POSITION = new Vector2(40, 672);
-
         /// <summary>
         /// 重力加速度 (像素/秒²)
         /// </summary>
@@ -29,13 +23,7 @@ namespace MelraRel.PopStar
         /// <param name="delay">蹦出前等待的时间 (毫秒)</param>
         public CoinDisappearSprite(Vector2 speed, int delay, Texture2D texture)
         {
-            // 金币图是一排正方形的帧
-            Texture = texture;
-            FrameSize = new Point(texture.Height, texture.Height);
-            SheetSize = new Point(texture.Width / texture.Height, 1);
-            TimeSpanPerFrame = TimeSpan.FromMilliseconds(60);
-            IsFrameLoop = true;
-            Origin = new Vector2(texture.Height / 2f, texture.Height / 2f);
+            UseCoinSheet(texture);
             Position = COIN_POSITION;
             this.speed = speed;
             this.delay = delay;

@@ -1,14 +1,13 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using MelraRel.Android.GameFramework.Sprite;
 
 namespace MelraRel.PopStar
 {
     /// <summary>
     /// Oh My God 时从画面上方落下的金币
     /// </summary>
-    public class CoinFallingSprite : Sprite
+    public class CoinFallingSprite : CoinSheetSprite
     {
         /// <summary>
         /// 重力加速度 (像素/秒²)
@@ -19,13 +18,7 @@ namespace MelraRel.PopStar
 
         public CoinFallingSprite(Vector2 position, Texture2D texture)
         {
-            // 金币图是一排正方形的帧
-            Texture = texture;
-            FrameSize = new Point(texture.Height, texture.Height);
-            SheetSize = new Point(texture.Width / texture.Height, 1);
-            TimeSpanPerFrame = TimeSpan.FromMilliseconds(60);
-            IsFrameLoop = true;
-            Origin = new Vector2(texture.Height / 2f, texture.Height / 2f);
+            UseCoinSheet(texture);
             Position = position;
             speed = RandomFocatry.ARandomB(100f, 300f);
         }

@@ -1,14 +1,13 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using MelraRel.Android.GameFramework.Sprite;
 
 namespace MelraRel.PopStar
 {
     /// <summary>
     /// 主菜单背景里落下的金币 (kind 0: 单张金币图, 1: 一排帧的金币动画), 由所在的层绘制并播放帧
     /// </summary>
-    public class CoinFallingWSprite : Sprite
+    public class CoinFallingWSprite : CoinSheetSprite
     {
         /// <summary>
         /// 重力加速度 (像素/秒²)
@@ -19,19 +18,16 @@ namespace MelraRel.PopStar
 
         public CoinFallingWSprite(Vector2 position, Texture2D texture, int kind)
         {
-            Texture = texture;
             if (kind == 1)
             {
-                FrameSize = new Point(texture.Height, texture.Height);
-                SheetSize = new Point(texture.Width / texture.Height, 1);
-                TimeSpanPerFrame = TimeSpan.FromMilliseconds(60);
-                IsFrameLoop = true;
+                UseCoinSheet(texture);
             }
             else
             {
+                Texture = texture;
                 FrameSize = new Point(texture.Width, texture.Height);
+                Origin = new Vector2(texture.Width / 2f, texture.Height / 2f);
             }
-            Origin = new Vector2(FrameSize.X / 2f, FrameSize.Y / 2f);
             Position = position;
             speed = RandomFocatry.ARandomB(60f, 200f);
         }

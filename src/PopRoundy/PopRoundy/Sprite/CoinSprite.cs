@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using MelraRel.Android.GameFramework.Sprite;
 using MelraRel.Android.GameFramework.XNA.Graphics;
 
 namespace MelraRel.PopStar
@@ -9,13 +8,8 @@ namespace MelraRel.PopStar
     /// <summary>
     /// 消除得到的金币: 先向上飘出, 再飞向画面下方的金币数
     /// </summary>
-    internal class CoinSprite : Sprite
+    internal class CoinSprite : CoinSheetSprite
     {
-        /// <summary>
-        /// 画面下方金币数的位置
-        /// </summary>
-        static readonly Vector2 COIN_POSITION = new Vector2(40, 672);
-
         public LineMove Move { get; private set; }
 
         /// <summary>
@@ -38,13 +32,7 @@ namespace MelraRel.PopStar
 
         public CoinSprite(Vector2 before, Vector2 after, Texture2D texture)
         {
-            // 金币图是一排正方形的帧
-            Texture = texture;
-            FrameSize = new Point(texture.Height, texture.Height);
-            SheetSize = new Point(texture.Width / texture.Height, 1);
-            TimeSpanPerFrame = TimeSpan.FromMilliseconds(60);
-            IsFrameLoop = true;
-            Origin = new Vector2(texture.Height / 2f, texture.Height / 2f);
+            UseCoinSheet(texture);
             Position = before;
             Move = new LineMove(before, after, COIN_POSITION);
         }
