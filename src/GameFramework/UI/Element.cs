@@ -50,13 +50,7 @@ namespace MelraRel.Android.GameFramework.UI
 
         protected void UpdateEffects(TimeSpan elapsedTime)
         {
-            foreach (AEEffect effect in effects.ToArray())
-            {
-                if (effect.Update(this, elapsedTime))
-                {
-                    effects.Remove(effect);
-                }
-            }
+            AEEffect.UpdateAll(effects, this, elapsedTime);
         }
 
         public virtual void Update(TimeSpan elapsedTime, TimeSpan totalTime)

@@ -194,13 +194,7 @@ namespace MelraRel.Android.GameFramework.UI
 
         internal void UpdateEffects(TimeSpan elapsedTime)
         {
-            foreach (AEEffect effect in effects.ToArray())
-            {
-                if (effect.Update(this, elapsedTime))
-                {
-                    effects.Remove(effect);
-                }
-            }
+            AEEffect.UpdateAll(effects, this, elapsedTime);
         }
 
         internal void OnStateChanged(ScreenState state)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace MelraRel.Android.GameFramework.XNA.Effects
 {
@@ -41,6 +42,18 @@ namespace MelraRel.Android.GameFramework.XNA.Effects
                 Completed();
             }
             return ended;
+        }
+
+        /// <summary>Moves each effect of the list on, and takes the ended ones out of it.</summary>
+        internal static void UpdateAll(List<AEEffect> effects, object target, TimeSpan elapsedTime)
+        {
+            foreach (AEEffect effect in effects.ToArray())
+            {
+                if (effect.Update(target, elapsedTime))
+                {
+                    effects.Remove(effect);
+                }
+            }
         }
 
         /// <summary>The part of the duration gone by, from 0 to 1.</summary>
