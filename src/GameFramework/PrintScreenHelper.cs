@@ -37,15 +37,7 @@ namespace MelraRel.Android.GameFramework
 
         private static string ScreenshotPath
         {
-            get
-            {
-                string data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-                if (string.IsNullOrEmpty(data))
-                {
-                    data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share");
-                }
-                return Path.Combine(data, "RoundyPop", "PrintScreen.png");
-            }
+            get { return Path.Combine(StateManager.DataFolder, "PrintScreen.png"); }
         }
 
         /// <summary>

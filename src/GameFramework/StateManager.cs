@@ -41,13 +41,13 @@ namespace MelraRel.Android.GameFramework
         }
 
         /// <summary>
-        /// The game's own store. It is read again when XDG_DATA_HOME has moved the data folder since.
+        /// The game's own store, read from its file at its first use.
         /// </summary>
         public static StateManager Shared
         {
             get
             {
-                if (shared == null || shared.path != GetPath(SharedName))
+                if (shared == null)
                 {
                     shared = new StateManager(SharedName);
                 }
@@ -55,14 +55,25 @@ namespace MelraRel.Android.GameFramework
             }
         }
 
+        /// <summary>
+        /// The game's folder under the user's data folder: &lt;data&gt;/RoundyPop.
+        /// </summary>
+        internal static string DataFolder
+        {
+            get
+            {
+                string data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+                if (string.IsNullOrEmpty(data))
+                {
+                    data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share");
+                }
+                return Path.Combine(data, "RoundyPop");
+            }
+        }
+
         private static string GetPath(string name)
         {
-            string data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-            if (string.IsNullOrEmpty(data))
-            {
-                data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share");
-            }
-            return Path.Combine(data, "RoundyPop", name + ".json");
+            return Path.Combine(DataFolder, name + ".json");
         }
 
         /// <summary>
