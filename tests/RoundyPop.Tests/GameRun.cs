@@ -197,6 +197,12 @@ namespace RoundyPop.Tests
             return true;
         }
 
+        /// <summary>Steps until the game is in play, the score counted up and every piece at rest in its cell.</summary>
+        public void Settle()
+        {
+            Until(() => Bank.state == GameState.Playing && Bank.scoreWillAdd == 0 && BoardSettled(), 300);
+        }
+
         /// <summary>
         /// Once the board has settled, taps twice (select, then pop) on the lowest piece that has a neighbour of its colour
         /// on its right or above, and steps until the pop is over (the Undo button is enabled again, the score counted up).

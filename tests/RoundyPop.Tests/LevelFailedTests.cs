@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.XNA.AEHighScore;
 using MelraRel.PopStar;
@@ -17,9 +15,9 @@ namespace RoundyPop.Tests
             {
                 GamePlayScreen play = Level.Start(run);
                 VariableBank bank = PopStarGame.Current.variableBank;
-                string board = Level.Board(play);
+                string board = Level.Board(run);
                 run.PopAGroup();
-                Assert.NotEqual(board, Level.Board(play));
+                Assert.NotEqual(board, Level.Board(run));
                 int coins = bank.coins, score = bank.score - bank.scoreLevel;
                 Level.Fail(run, play);
 
@@ -28,7 +26,7 @@ namespace RoundyPop.Tests
                 Assert.Equal(coins - 100, bank.coins);
                 Assert.Equal(score, bank.score);
                 Assert.Equal(1, bank.level);
-                Assert.Equal(board, Level.Board(play));
+                Assert.Equal(board, Level.Board(run));
             }
         }
 
@@ -61,42 +59,14 @@ namespace RoundyPop.Tests
         public static GamePlayScreen Start(GameRun run)
         {
             GamePlayScreen play = run.PlayToBoard();
-            Settle(run, play);
+            run.Settle();
             return play;
         }
 
-        /// <summary>The board's roundies (the game's internal RoundySprite), [row, col].</summary>
-        public static object[,] Jewels(GamePlayScreen play)
-        {
-            Array a = (Array)typeof(GamePlayScreen).GetField("jewels_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(play);
-            object[,] j = new object[10, 10];
-            for (int row = 0; row < 10; row++)
-            {
-                for (int col = 0; col < 10; col++)
-                {
-                    j[row, col] = a.GetValue(row, col);
-                }
-            }
-            return j;
-        }
-
-        public static object Field(object roundy, string name)
-        {
-            return roundy.GetType().GetField(name).GetValue(roundy);
-        }
-
         /// <summary>The colours on the board, row by row ("-" for an empty cell).</summary>
-        public static string Board(GamePlayScreen play)
+        public static string Board(GameRun run)
         {
-            return string.Join(",", Jewels(play).Cast<object>().Select(r => r == null ? "-" : (string)Field(r, "jewName")));
-        }
-
-        /// <summary>Waits until the game is in play with every roundy at rest in its cell.</summary>
-        public static void Settle(GameRun run, GamePlayScreen play)
-        {
-            run.Until(() => PopStarGame.Current.variableBank.state == GameState.Playing
-                && PopStarGame.Current.variableBank.scoreWillAdd == 0
-                && Jewels(play).Cast<object>().All(r => r == null || ((int)Field(r, "state") == 1 && !(bool)Field(r, "isDispearing"))), 300);
+            return string.Join(",", run.Board().Cast<string>().Select(name => name ?? "-"));
         }
 
         /// <summary>Ends the level below its target as the game does when no group is left, and waits for the Save Me panel.</summary>

@@ -13,7 +13,7 @@ namespace RoundyPop.Tests
             {
                 GamePlayScreen play = Level.Start(run);
                 VariableBank bank = PopStarGame.Current.variableBank;
-                string board = Level.Board(play);
+                string board = Level.Board(run);
                 int coins = bank.coins;
                 run.PopAGroup();
                 Assert.True(bank.score > 0);
@@ -23,8 +23,8 @@ namespace RoundyPop.Tests
                 run.Tap(304, 418);
                 run.WaitFor<AchievementScreen>(300);
                 run.Back();
-                Level.Settle(run, play);
-                Assert.Equal(board, Level.Board(play));
+                run.Settle();
+                Assert.Equal(board, Level.Board(run));
                 Assert.Equal(0, bank.score);
                 Assert.Equal(coins - 10, bank.coins);
             }
@@ -43,8 +43,8 @@ namespace RoundyPop.Tests
                 Assert.True(bank.isBomb);
                 run.TapCell(5, 5);
                 run.Until(() => bank.steps == 1);
-                Level.Settle(run, play);
-                Assert.Equal(99, Level.Board(play).Split(',').Count(c => c != "-"));
+                run.Settle();
+                Assert.Equal(99, Level.Board(run).Split(',').Count(c => c != "-"));
                 Assert.Equal(coins - 5, bank.coins);
                 Assert.Equal(0, bank.score);
                 Assert.False(bank.isBomb);
@@ -59,7 +59,7 @@ namespace RoundyPop.Tests
                 GamePlayScreen play = Level.Start(run);
                 VariableBank bank = PopStarGame.Current.variableBank;
                 bank.coins = 3;
-                string board = Level.Board(play);
+                string board = Level.Board(run);
 
                 run.Tap(331, 684);
                 run.TapCell(5, 5);
@@ -68,7 +68,7 @@ namespace RoundyPop.Tests
                 run.Back();
                 Assert.Same(play, run.WaitFor<GamePlayScreen>(60));
                 run.Frames(30);
-                Assert.Equal(board, Level.Board(play));
+                Assert.Equal(board, Level.Board(run));
                 Assert.Equal(3, bank.coins);
                 Assert.Equal(0, bank.steps);
             }
