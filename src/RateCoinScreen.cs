@@ -134,6 +134,7 @@ namespace MelraRel.PopStar
         {
             this.BackKeyPressed -= new EventHandler<System.ComponentModel.CancelEventArgs>(Screen_BackKeyPressed);
             contentManager.Unload();
+            bk.Dispose();
             base.UnloadContent();
         }
 

@@ -141,13 +141,14 @@ namespace MelraRel.Android.GameFramework
             {
                 SaveData();
                 intent.SetType("image/png");
-                intent.PutExtra("android.intent.extra.STREAM", new Uri(ScreenshotPath).AbsoluteUri);
+                intent.PutExtra("android.intent.extra.STREAM", global::Android.Net.Uri.Parse(new Uri(ScreenshotPath).AbsoluteUri));
             }
             else
             {
                 intent.SetType("text/plain");
             }
             Microsoft.Xna.Framework.Game.Activity.StartActivity(intent);
+            screenshot?.Dispose();
             screenshot = null;
         }
 
@@ -156,6 +157,7 @@ namespace MelraRel.Android.GameFramework
         /// </summary>
         internal void Finish()
         {
+            screenshot?.Dispose();
             screenshot = null;
             File.Delete(ScreenshotPath);
         }

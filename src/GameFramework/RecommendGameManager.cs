@@ -72,6 +72,11 @@ namespace MelraRel.Android.GameFramework
             {
                 return;
             }
+            if (Recommend != null)
+            {
+                Recommend.IconTexture.Dispose();
+                Recommend.Icon346x200Texture.Dispose();
+            }
             Recommend = new RecommendApp(app.PackageName,
                 Texture2D.FromStream(device, new MemoryStream(app.Icon)),
                 Texture2D.FromStream(device, new MemoryStream(app.Icon346x200)));

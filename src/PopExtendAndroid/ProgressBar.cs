@@ -19,6 +19,8 @@ namespace MelraRel.PopStar
 		public ProgressBar (Texture2D progressBk,Texture2D progressFr,Vector2 PositionBk,Vector2 PositionFr,float percent)
 		{
 			this.Position=PositionBk;
+			this.PositionBk=PositionBk;
+			this.PositionFr=PositionFr;
 			this.progressBk=progressBk;
 			this.progressFr=progressFr;
 			this.bkLength=progressFr.Width;
@@ -30,7 +32,7 @@ namespace MelraRel.PopStar
 		{
 			base.Draw (spriteBatch, elapsedTime, totalTime);
 			spriteBatch.Draw(progressBk,this.PositionForIOS,Color.White);
-			spriteBatch.Draw(progressFr,this.PositionForIOS+new Vector2(5,4),Vector2.Zero.ToRectangle((int)(percent*bkLength),bkHeight),Color.White);
+			spriteBatch.Draw(progressFr,this.PositionForIOS+PositionFr-PositionBk,Vector2.Zero.ToRectangle((int)(percent*bkLength),bkHeight),Color.White);
 		}
 	}
 }

@@ -401,11 +401,6 @@ namespace MelraRel.PopStar
                 {
                     setUndoLableInfo();
                 }
-
-                if (variableBank.tonadoSoundStatus)
-                {
-                    AudioManager.Current.PlaySoundEffect("tonado", true);
-                }
             }
             else
             {
@@ -465,7 +460,10 @@ namespace MelraRel.PopStar
         public override void UnloadContent()
         {
             BackKeyPressed -= GamePlayScreen_BackKeyPressed;
+            global::MelraRel.Android.GameFramework.XNA.GameCenter.GameCenterManager.Current.LoginSucceed -= Current_LoginSucceed;
             contentManager.Unload();
+            lightBg.Dispose();
+            maskBg.Dispose();
             base.UnloadContent();
         }
 

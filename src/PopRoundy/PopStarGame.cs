@@ -311,7 +311,7 @@ namespace MelraRel.PopStar
                 Current._builder = new AlertDialog.Builder(Game.Activity);
             }
             var builder = Current._builder;
-            var dialog = builder.Create();
+            AlertDialog dialog = null;
 
             // Set the title and message, we dont need a theme.
             builder.SetMessage(message);
@@ -323,6 +323,7 @@ namespace MelraRel.PopStar
             {
                 builder.SetNegativeButton(isChinese ? "取消" : "Cancel", (s, e) => dialog.Dismiss());
             }
+            dialog = builder.Create();
 
             // clean up when dismissed the dialog
             dialog.DismissEvent += (s, e) => isMessageBoxShow = false;
@@ -471,10 +472,10 @@ namespace MelraRel.PopStar
                 try
                 {
                     var req = (HttpWebRequest)r.AsyncState;
-                    var response = (HttpWebResponse)req.EndGetResponse(r);
-                    var stream = response.GetResponseStream();
+                    using var response = (HttpWebResponse)req.EndGetResponse(r);
+                    using var stream = response.GetResponseStream();
                     var serializer = new XmlSerializer(typeof(UploadSettings));
-                    var reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
+                    using var reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
                     var setting = (UploadSettings)serializer.Deserialize(reader);
                     if (setting != null && setting.Upload != null)
                     {
@@ -501,7 +502,7 @@ namespace MelraRel.PopStar
 
             try
             {
-                var stream1 = TitleContainer.OpenStream("RoundyPopUploadSettings.xml");
+                using var stream1 = TitleContainer.OpenStream("RoundyPopUploadSettings.xml");
 
                 var setting = (UploadSettings)serializer.Deserialize(stream1);
                 if (setting != null && setting.Upload != null)
@@ -519,7 +520,7 @@ namespace MelraRel.PopStar
             var serializer = new XmlSerializer(typeof(EventMetrics));
             try
             {
-                var stream2 = TitleContainer.OpenStream("EventSummary.xml");
+                using var stream2 = TitleContainer.OpenStream("EventSummary.xml");
 
                 var metrics = (EventMetrics)serializer.Deserialize(stream2);
             }
@@ -624,9 +625,8 @@ namespace MelraRel.PopStar
                         {
                             jew.resetCellPosition(bank.Row, bank.Col);
                         }
-
-                        index++;
                     }
+                    index++;
                 }
             }
             if (isApplyRestore)

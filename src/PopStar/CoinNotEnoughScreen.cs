@@ -319,7 +319,8 @@ namespace MelraRel.PopStar
             else if (variableBank.at == ActionType.Undo)
             {
                 int coinsV = (int)(10 * Math.Pow(2, variableBank.undoTimes));
-                lackCoins = coinsV - variableBank.coins;
+                int coinsReturn = variableBank.coinsSteps[variableBank.coinsSteps.Count - 1];
+                lackCoins = coinsV - (variableBank.coins - coinsReturn);
 
             }
             else if (variableBank.at == ActionType.Bomb)

@@ -1,3 +1,4 @@
+using System.Linq;
 using MelraRel.Android.GameFramework;
 using MelraRel.PopStar;
 using Xunit;
@@ -80,12 +81,20 @@ namespace RoundyPop.Tests
                 run.Activity.PerformPause();
                 folder = run.DataFolder;
             }
-            // The previous version's save: roundy_<n> by running index, no board position, "purple" roundies.
+            // The previous version's save: roundy_<n> by running index, no board position, "purple" roundies;
+            // a popped roundy's cell, before others still on the board, has no entry.
             string colour = board[9, 0];
             var store = new StateManager("Shared");
+            int missing = Enumerable.Range(0, 100).First(i => store.Get<RoundyBank>("roundy_" + i) is { isOnShow: false });
+            Assert.Contains(Enumerable.Range(missing, 100 - missing), i => store.Get<RoundyBank>("roundy_" + i) is { isOnShow: true });
+            store.Remove("roundy_" + missing);
             for (int i = 0; i < 100; i++)
             {
                 RoundyBank bank = store.Get<RoundyBank>("roundy_" + i);
+                if (bank == null)
+                {
+                    continue;
+                }
                 bank.jewels_row = bank.jewels_col = -1;
                 if (bank.TextureName == colour)
                 {

@@ -97,11 +97,27 @@ namespace RoundyPop.Tests
             Frames(1);
         }
 
-        private void Touch(TouchLocationState state, float x, float y)
+        /// <summary>A finger put down at a point, moved by each step (a frame each) and lifted where it ends.</summary>
+        public void Drag(float x, float y, params Vector2[] steps)
+        {
+            Touch(TouchLocationState.Pressed, x, y);
+            Frames(1);
+            foreach (Vector2 step in steps)
+            {
+                x += step.X;
+                y += step.Y;
+                Touch(TouchLocationState.Moved, x, y);
+                Frames(1);
+            }
+            Touch(TouchLocationState.Released, x, y);
+            Frames(1);
+        }
+
+        public void Touch(TouchLocationState state, float x, float y, int finger = 1)
         {
             typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Static, null,
                 new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null)
-                .Invoke(null, new object[] { 1, state, new Vector2(x, y) });
+                .Invoke(null, new object[] { finger, state, new Vector2(x, y) });
         }
 
         /// <summary>Play from the menu (the first time through the help, closed with back) until a level's board is in play.</summary>

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Threading;
 using MelraRel.Android.GameFramework;
 using MelraRel.Android.GameFramework.XNA.AEHighScore;
 using MelraRel.PopStar;
@@ -49,6 +51,19 @@ namespace RoundyPop.Tests
                 Assert.Equal(score, best.Score);
                 Assert.Equal("Player1", best.Nickname);
                 Assert.Equal(1, Leaderboard.Current.GetLatest(PopStarGame.Current.GameModes[1]).Score);
+
+                // the store can't be written (a folder stands in the place of its file): the name dialog saves once and play goes on
+                run.Frames(120);
+                string file = Path.Combine(run.DataFolder, "RoundyPop", "Shared.json");
+                File.Delete(file);
+                Directory.CreateDirectory(file);
+                bool stuck = false;
+                using (new Timer(_ => { stuck = true; Directory.Delete(file); }, null, 10000, Timeout.Infinite))
+                {
+                    run.Tap(240, 511);
+                }
+                Assert.False(stuck);
+                Directory.Delete(file);
             }
         }
     }

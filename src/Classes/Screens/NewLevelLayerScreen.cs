@@ -118,6 +118,13 @@ namespace MelraRel.PopStar
       NewTargetContent.Text = string.Format("{0}{1}", PopStarGame.Current.Language == PopStarGame.Lan.ch ? "" : "is ", levelScore);
     }
 
+    public override void UnloadContent()
+    {
+      contentManager.Unload();
+      bk.Dispose();
+      base.UnloadContent();
+    }
+
     public override void Update(TimeSpan elapsedTime, TimeSpan totalTime)
     {
       if (!variableBank.isOnPosition)

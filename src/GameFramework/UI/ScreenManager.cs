@@ -183,10 +183,16 @@ namespace MelraRel.Android.GameFramework.UI
             else if (down)
             {
                 locations.Add(new TouchLocation(0, TouchLocationState.Moved, position));
-                // The list screens scroll by VerticalDrag and settle on DragComplete: the mouse makes them too.
+                // The list screens scroll by VerticalDrag, the help turns its pages by FreeDrag, and both settle on
+                // DragComplete: the mouse makes them too.
                 if (position.Y != lastMousePosition.Y && (enabled & GestureType.VerticalDrag) != 0)
                 {
                     gestures.Add(new GestureSample(GestureType.VerticalDrag, gameTime.TotalGameTime, position, Vector2.Zero, new Vector2(0f, position.Y - lastMousePosition.Y), Vector2.Zero));
+                    mouseDragged = true;
+                }
+                if (position != lastMousePosition && (enabled & GestureType.FreeDrag) != 0)
+                {
+                    gestures.Add(new GestureSample(GestureType.FreeDrag, gameTime.TotalGameTime, position, Vector2.Zero, position - lastMousePosition, Vector2.Zero));
                     mouseDragged = true;
                 }
             }

@@ -37,7 +37,7 @@ namespace MelraRel.PopStar
         {
             this.Name = "HelpScreen";
             Orientation = DisplayOrientation.PortraitDown;
-            this.EnabledGestures = GestureType.DoubleTap | GestureType.FreeDrag;
+            this.EnabledGestures = GestureType.DragComplete | GestureType.FreeDrag;
             this.isFirstTime = isFirstTime;
         }
 
@@ -149,7 +149,7 @@ namespace MelraRel.PopStar
                 GestureType gestureType = sample.GestureType;
                 switch (gestureType)
                 {
-                    case GestureType.DoubleTap:
+                    case GestureType.DragComplete:
                         if (this.dragX > 20.0)
                         {
                             if (showIndex > 1)
@@ -253,7 +253,7 @@ namespace MelraRel.PopStar
             (sender as Button).Background = contentManager.Load<Texture2D>("Textures/HelpScreen/btn_contactus");
 
             var emailIntent = new global::Android.Content.Intent(global::Android.Content.Intent.ActionSend);
-            emailIntent.SetType("plain/text");
+            emailIntent.SetType("text/plain");
             emailIntent.PutExtra(global::Android.Content.Intent.ExtraEmail, new[] { "support@studio.example" });
             emailIntent.PutExtra(global::Android.Content.Intent.ExtraSubject, "Roundy POP " + EnvironmentInformation.OSVersion + " support-" + GetDeviceUniqueID() + "-1.0.0.0-" + EnvironmentInformation.DeviceName);
             global::Android.App.Activity currentActivity = PopStarGame.Activity;

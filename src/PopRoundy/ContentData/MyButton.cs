@@ -291,31 +291,31 @@ namespace MelraRel.PopStar
                     {
                         case AlignmentType.Center:
                         default:
-                            pos = (size - textSize) / 2;
+                            pos = (size - textSize) / 2 + new Vector2(PaddingLeft, PaddingTop);
                             break;
                         case AlignmentType.Left:
-                            pos = new Vector2(PaddingLeft, (size.Y - textSize.Y) / 2);
+                            pos = new Vector2(PaddingLeft, PaddingTop + (size.Y - textSize.Y) / 2);
                             break;
                         case AlignmentType.Right:
-                            pos = new Vector2(size.X - textSize.X, (size.Y - textSize.Y) / 2);
+                            pos = new Vector2(PaddingLeft + size.X - textSize.X, PaddingTop + (size.Y - textSize.Y) / 2);
                             break;
                         case AlignmentType.Top:
                             pos = new Vector2(PaddingLeft, PaddingTop);
                             break;
                         case AlignmentType.TopCenter:
-                            pos = new Vector2((size.X - textSize.X) / 2, PaddingTop);
+                            pos = new Vector2(PaddingLeft + (size.X - textSize.X) / 2, PaddingTop);
                             break;
                         case AlignmentType.TopRight:
-                            pos = new Vector2(size.X - textSize.X, PaddingTop);
+                            pos = new Vector2(PaddingLeft + size.X - textSize.X, PaddingTop);
                             break;
                         case AlignmentType.Bottom:
-                            pos = new Vector2(PaddingLeft, size.Y - textSize.Y);
+                            pos = new Vector2(PaddingLeft, PaddingTop + size.Y - textSize.Y);
                             break;
                         case AlignmentType.BottomCenter:
-                            pos = new Vector2((size.X - textSize.X) / 2, size.Y - textSize.Y);
+                            pos = new Vector2(PaddingLeft + (size.X - textSize.X) / 2, PaddingTop + size.Y - textSize.Y);
                             break;
                         case AlignmentType.BottomRight:
-                            pos = new Vector2(size.X - textSize.X, size.Y - textSize.Y);
+                            pos = new Vector2(PaddingLeft + size.X - textSize.X, PaddingTop + size.Y - textSize.Y);
                             break;
                     }
 
@@ -386,7 +386,10 @@ namespace MelraRel.PopStar
                     else
                     {
                         if (pos.Y != -1000)
+                        {
                             Position = pos;
+                            pos = new Vector2(-1000, -1000);
+                        }
                     }
                 }
             }

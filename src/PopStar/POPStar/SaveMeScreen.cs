@@ -187,7 +187,6 @@ namespace MelraRel.PopStar {
 			BackKeyPressed += new EventHandler<System.ComponentModel.CancelEventArgs>(Screen_BackKeyPressed);
 
 
-			contentManager = new ContentManager(PopStarGame.Current.Services, "Content");
 			SaveMeLayer = new Layer() {
 				Name = "SaveMeLayer",
 				Position = new Vector2(0, -800),
@@ -249,6 +248,7 @@ namespace MelraRel.PopStar {
 			progressVec = new Vector2(161, -506);
 
 			AddChild(SaveMeLayer);
+			setSaveMeLabelInfo();
 			if (variableBank.lastState == GameState.ToSaveMe) {
 				p.setSaveMeLabelInfo();
 			}

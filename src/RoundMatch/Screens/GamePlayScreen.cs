@@ -101,7 +101,7 @@ namespace MelraRel.PopStar
                     }
                     if (jew.Col > 0)
                     {
-                        checkThisJewels(jewels_[jew.endRow, jew.Col - 1], jew.jewName, 3, isAutoDetech);
+                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetech);
                     }
 
                     break;
@@ -218,7 +218,7 @@ namespace MelraRel.PopStar
                             checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetech);
                         }
                     }
-                    if (jew.endCol > 0)
+                    if (jew.Col > 0)
                     {
                         checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetech);
                     }

@@ -47,6 +47,12 @@ namespace Android.Content
             return this;
         }
 
+        public Intent PutExtra(string name, Android.OS.IParcelable value)
+        {
+            extras.Add(new KeyValuePair<string, string>(name, value.ToString()));
+            return this;
+        }
+
         public Intent PutExtra(string name, string[] value)
         {
             extras.Add(new KeyValuePair<string, string>(name, string.Join(", ", value)));

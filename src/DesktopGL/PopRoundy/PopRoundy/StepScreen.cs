@@ -804,7 +804,7 @@ namespace MelraRel.PopStar
                                 {
                                     if (lastMovedY + _positionY < _startPositionY)
                                     {
-                                        _positionY = -800;
+                                        _positionY = _startPositionY;
                                         dragCompleteSpeedY = 0;
                                     }
                                     else
@@ -813,6 +813,7 @@ namespace MelraRel.PopStar
                                     }
                                 }
                             }
+                            this.buttonLayer.Position = new Vector2(0, _positionY);
                             break;
                     }
                 }
@@ -1003,7 +1004,6 @@ namespace MelraRel.PopStar
                         _positionY += dragCompleteSpeedY;
                     }
                 }
-                _positionY += dragCompleteSpeedY;
                 this.buttonLayer.Position = new Vector2(0, _positionY);
             }
 

@@ -143,9 +143,9 @@ namespace MelraRel.Android.GameFramework.UI.Control
                         }
                         break;
                     case InputType.Released:
-                        this.touchLocationId = -1;
-                        if (selected)
+                        if (selected && this.touchLocationId == touchLocationId)
                         {
+                            this.touchLocationId = -1;
                             selected = false;
                             if (Released != null)
                             {

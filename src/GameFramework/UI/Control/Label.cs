@@ -68,7 +68,7 @@ namespace MelraRel.Android.GameFramework.UI.Control
         public override void Draw(AESpriteBatch sb, TimeSpan elapsedTime, TimeSpan totalTime)
         {
             float opacity = MathHelper.Clamp(Opacity, 0f, 1f);
-            Vector2 box = new Vector2(width, height);
+            Vector2 box = new Vector2(width, height) * scale;
             if (Background != null)
             {
                 sb.Draw(Background, Position, null, Color.White * opacity, rotation, origin, scale, SpriteEffects.None, 0f);

@@ -25,7 +25,7 @@ namespace MelraRel.Android.GameFramework.XNA.Effects
         protected override bool Apply(object target, TimeSpan elapsedTime)
         {
             double turns = elapsedTime.TotalSeconds / Duration.TotalSeconds;
-            ((Control)target).Rotation = startRotation + angle * (float)(turns - Math.Floor(turns));
+            ((Control)target).Rotation = startRotation + angle * (float)turns;
             return false;
         }
     }

@@ -88,22 +88,22 @@ namespace MelraRel.PopStar
             float distance = (Position - Config.scorePosition).Length();
             if (distance < 80)
             {
-                Position = Position + vSpeedQ * elapsedTime.Milliseconds;
+                Position = Position + vSpeedQ * (float)elapsedTime.TotalMilliseconds;
                 alpha = 1 - (200 - distance) / 200f;
             }
             else if (distance < 150)
             {
-                Position = Position + vSpeedThird * elapsedTime.Milliseconds;
+                Position = Position + vSpeedThird * (float)elapsedTime.TotalMilliseconds;
                 alpha = 1 - (200 - distance) / 200f;
             }
             else if (distance < 200)
             {
-                Position = Position + vSpeedHalf * elapsedTime.Milliseconds;
+                Position = Position + vSpeedHalf * (float)elapsedTime.TotalMilliseconds;
                 alpha = 1 - (200 - distance) / 200f;
             }
             else
             {
-                Position = Position + vSpeed * elapsedTime.Milliseconds;
+                Position = Position + vSpeed * (float)elapsedTime.TotalMilliseconds;
             }
             // 超过了修正
             if (Position.Y < Config.scorePosition.Y)

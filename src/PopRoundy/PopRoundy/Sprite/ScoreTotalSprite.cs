@@ -72,7 +72,7 @@ namespace MelraRel.PopStar
             // 不超出屏幕的左侧
             if (position.X - Orgin.X < 0)
             {
-                Position = new Vector2(Orgin.X + 5, position.Y);
+                Position = new Vector2(Orgin.X + 5, tempY);
             }
             else
             {

@@ -79,7 +79,7 @@ namespace MelraRel.PopStar
 
         public override void Update(TimeSpan elapsedTime, TimeSpan totalTime)
         {
-            this.loadingTime += elapsedTime.Milliseconds;
+            this.loadingTime += elapsedTime.TotalMilliseconds;
 
             if (this.loadingTime > 3000 && LogoSprite.CurrentFrame.X == LogoSprite.SheetSize.X - 1 && LogoSprite.CurrentFrame.Y == LogoSprite.SheetSize.Y - 1 && !PopStarGame.Current.BackgroundContent.IsLoading)
             {
@@ -135,7 +135,7 @@ namespace MelraRel.PopStar
                                 MenuScreen to = new MenuScreen();
                                 Navigate(to);
                                 AchievementListScreen screen4 = new AchievementListScreen();
-                                base.Popup(screen4);
+                                to.Popup(screen4);
                                 PrintScreenHelper.Current.setText(PopStarGame.Current.variableBank.titleForShare);
                                 PrintScreenHelper.Current.popupScreen(screen4);
                             }

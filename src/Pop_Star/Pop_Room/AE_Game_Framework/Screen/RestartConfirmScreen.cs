@@ -105,6 +105,7 @@ namespace MelraRel.PopStar
             BackKeyPressed -= Screen_BackKeyPressed;
 
             contentManager.Unload();
+            bk.Dispose();
             base.UnloadContent();
         }
 

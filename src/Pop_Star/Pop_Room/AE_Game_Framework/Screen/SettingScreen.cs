@@ -140,6 +140,7 @@ namespace MelraRel.PopStar
             BackKeyPressed -= Screen_BackKeyPressed;
 
             contentManager.Unload();
+            bk.Dispose();
             base.UnloadContent();
         }
 

@@ -315,6 +315,7 @@ namespace MelraRel.PopStar
         public override void UnloadContent()
         {
             contentManager.Unload();
+            bk.Dispose();
             base.UnloadContent();
         }
 
@@ -505,7 +506,7 @@ namespace MelraRel.PopStar
                         }
                         catch (Exception)
                         {
-                            saved = false;
+                            break;
                         }
                     }
                     GameData g = Leaderboard.Current.GetLatest(variableBank.GameMode);

@@ -346,7 +346,7 @@ namespace MelraRel.PopStar
 								}
 								else if(jew.isReadyToBeClear)
 								{
-									jewels_[jew.Row, jew.Col] = null;
+									jewels_[row, col] = null;
 									variableBank.tmpCount -= 1;
 								}
 							}

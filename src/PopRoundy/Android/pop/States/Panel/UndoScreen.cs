@@ -62,6 +62,8 @@ namespace MelraRel.PopStar
             undo = Get<Texture2D>("Game", "btn_undo");
             undoOff = Get<Texture2D>("Game", "btn_undo_off");                       
 
+            contentManager = new ContentManager(PopStarGame.Current.Services, "Content");
+
             fontRockoUltraFLF20 = contentManager.Load<SpriteFont>("Fonts\\RockoUltraFLF20");
 
             if (PopStarGame.Current.Language == PopStarGame.Lan.ch)
@@ -78,8 +80,6 @@ namespace MelraRel.PopStar
 
             variableBank.moveColumnCount = 0;
             variableBank.tmpColumn = 10; 
-            
-            contentManager = new ContentManager(PopStarGame.Current.Services, "Content");
 
 
             UndoButton = new Button();
@@ -381,7 +381,7 @@ namespace MelraRel.PopStar
         {
             if (level == 1)
             {
-                levelScore = 101000;
+                levelScore = 1000;
             }
             else if (level == 2)
             {

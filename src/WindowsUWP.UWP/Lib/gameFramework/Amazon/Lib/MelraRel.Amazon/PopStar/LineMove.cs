@@ -88,6 +88,7 @@ namespace MelraRel.PopStar
                     {
                         t = 0f;
                         step++;
+                        changeStepTime = 0f;
                         isStep2 = true;
                     }
                     else
@@ -183,6 +184,7 @@ namespace MelraRel.PopStar
 				{
 					t = 0f;
 					step++;
+					changeStepTime = 0f;
 					AudioManager.Current.PlaySoundEffect("walk");
 				}
 				else
@@ -195,7 +197,7 @@ namespace MelraRel.PopStar
 					IsComplete = true;
 					t = 1f;
 					changeStepTime = 0f;
-
+					mr.Position = Vector2s[step];
 				}
 				else
 				{
