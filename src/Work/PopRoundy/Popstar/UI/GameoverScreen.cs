@@ -496,18 +496,12 @@ namespace MelraRel.PopStar
                     }
 
                     StateManager.Shared.Set("Nickname", inputNickName);
-                    bool saved = false;
-                    while (!saved)
+                    try
                     {
-                        try
-                        {
-                            StateManager.Shared.Save();
-                            saved = true;
-                        }
-                        catch (Exception)
-                        {
-                            break;
-                        }
+                        StateManager.Shared.Save();
+                    }
+                    catch (Exception)
+                    {
                     }
                     GameData g = Leaderboard.Current.GetLatest(variableBank.GameMode);
                     g.Nickname = inputNickName;
