@@ -14,7 +14,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
     /// <summary>
     /// The high scores kept on this device for each of the game's modes (AEGame.GameModes), best first with their
     /// nicknames, one mode at a time (a tab per mode), and a button that asks the game to submit its scores
-    /// (SubmitBtn_Released, sent by the screen; SubmitScoreSccess then tells the player).
+    /// (SubmitBtn_Released, sent by the screen; SubmitScoreSuccess then tells the player).
     /// </summary>
     public class HighScoreScreen : GameScreen
     {
@@ -156,7 +156,7 @@ namespace MelraRel.Android.GameFramework.XNA.AEHighScore
         /// <summary>
         /// Tells the player that the scores were submitted.
         /// </summary>
-        public void SubmitScoreSccess()
+        public void SubmitScoreSuccess()
         {
             submittedLabel.Visible = true;
         }

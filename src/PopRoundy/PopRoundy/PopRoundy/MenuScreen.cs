@@ -398,7 +398,7 @@ namespace MelraRel.PopStar
                     if (gsr.Error == null)
                     {
                         //提交成功
-                        (sender as HighScoreScreen).SubmitScoreSccess();
+                        (sender as HighScoreScreen).SubmitScoreSuccess();
                     }
                     else
                     {

@@ -578,7 +578,7 @@ namespace MelraRel.PopStar
                 if (gsr.Error != null)
                     return;
 
-                (sender as HighScoreScreen).SubmitScoreSccess();
+                (sender as HighScoreScreen).SubmitScoreSuccess();
 
                 return;
             });
