@@ -11,7 +11,7 @@ namespace RoundyPop.Tests
         {
             using (var run = new GameRun())
             {
-                GamePlayScreen play = Level.Start(run);
+                Level.Start(run);
                 VariableBank bank = PopStarGame.Current.variableBank;
                 string board = Level.Board(run);
                 int coins = bank.coins;
@@ -35,7 +35,7 @@ namespace RoundyPop.Tests
         {
             using (var run = new GameRun())
             {
-                GamePlayScreen play = Level.Start(run);
+                Level.Start(run);
                 VariableBank bank = PopStarGame.Current.variableBank;
                 int coins = bank.coins;
 
