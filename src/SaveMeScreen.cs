@@ -46,15 +46,15 @@ namespace MelraRel.PopStar {
 
 		VariableBank variableBank;
 		EffectList el;//音效控制
-		Vector2 starBigOrgin;
-		Vector2 starSmallOrgin;
+		Vector2 starBigOrigin;
+		Vector2 starSmallOrigin;
 		Vector2 niceOrigin;
-		Vector2 perfectOrgin;
-		Vector2 rotateOrgin;
-		Vector2 ohmygodOrgin;
+		Vector2 perfectOrigin;
+		Vector2 rotateOrigin;
+		Vector2 ohmygodOrigin;
 		Vector2 impossibleOrigin;
 		Vector2 levelClearMarkOrigin;
-		Vector2 hdRotateOrgin;
+		Vector2 hdRotateOrigin;
 		float alpha = 1;
 
 		int startPosX = 66, startPosY = 280;
@@ -152,18 +152,18 @@ namespace MelraRel.PopStar {
 			coinTexture = Get<Texture2D>("Game", "goldcoin");
 			starBig = Get<Texture2D>("Game", "star1");
 			starSmall = Get<Texture2D>("Game", "star2");
-			starBigOrgin = new Vector2(starBig.Width / 2, starBig.Height / 2);
-			starSmallOrgin = new Vector2(starSmall.Width / 2, starSmall.Height / 2);
+			starBigOrigin = new Vector2(starBig.Width / 2, starBig.Height / 2);
+			starSmallOrigin = new Vector2(starSmall.Width / 2, starSmall.Height / 2);
 			nice = Get<Texture2D>("Game", "nice");
 			niceLight = Get<Texture2D>("Game", "nice_light");
 			niceOrigin = new Vector2(nice.Width / 2, nice.Height / 2);
 			perfect = Get<Texture2D>("Game", "perfect1");
 			perfectLight = Get<Texture2D>("Game", "perfect2");
 			lightMask = Get<Texture2D>("Game", "mask_squar");
-			perfectOrgin = new Vector2(perfect.Width / 2, perfect.Height / 2);
+			perfectOrigin = new Vector2(perfect.Width / 2, perfect.Height / 2);
 			lightBg = Color.White.ToTexture2D((Context as AEGame).GraphicsDevice, 480, 800);
 			ohmygod = Get<Texture2D>("Game", "ohmygod");
-			ohmygodOrgin = new Vector2(ohmygod.Width / 2, ohmygod.Height / 2);
+			ohmygodOrigin = new Vector2(ohmygod.Width / 2, ohmygod.Height / 2);
 
 			rondyElectricity = Get<Texture2D>("Game", "rondy_electricity");
 
@@ -177,12 +177,12 @@ namespace MelraRel.PopStar {
 			excllent = Get<Texture2D>("Game", "excllent");
 			excllentLight = Get<Texture2D>("Game", "excllent2");
 			rotate = Get<Texture2D>("Game", "rotate");
-			rotateOrgin = new Vector2(rotate.Width / 2, rotate.Height / 2);
+			rotateOrigin = new Vector2(rotate.Width / 2, rotate.Height / 2);
 			hdScale = Get<Texture2D>("Game", "hd_scale");
 			hdScroll = Get<Texture2D>("Game", "hd_scroll");
 			undo = Get<Texture2D>("Game", "btn_undo");
 			undoOff = Get<Texture2D>("Game", "btn_undo_off");
-			hdRotateOrgin = new Vector2(hdScroll.Width / 2, hdScroll.Height / 2);
+			hdRotateOrigin = new Vector2(hdScroll.Width / 2, hdScroll.Height / 2);
 			maskBg = new Color(0, 0, 0, 200).ToTexture2D((Context as AEGame).GraphicsDevice, 480, 800);
 			BackKeyPressed += new EventHandler<System.ComponentModel.CancelEventArgs>(Screen_BackKeyPressed);
 
