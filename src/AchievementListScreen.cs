@@ -25,7 +25,7 @@ namespace MelraRel.PopStar
 			_listHeight = LIST_DEFAULT_HEIGHT * AEGame.ScreenMatrix.M22;
 		}
 
-		private float listPostionY = 0f;
+		private float listPositionY = 0f;
 
 		private void Load<T>(string group, string key, string path)
 		{
@@ -430,16 +430,16 @@ namespace MelraRel.PopStar
 						variableBank.achi_achievement_get=new bool[28];
 					}
 					if(variableBank.achi_achievement_get[i-1]){
-						addCompeleteLabel(yAdjust);
+						addCompleteLabel(yAdjust);
 						continue;
 					}
-					var gifButton = new Button();
-					gifButton.Name = string.Format("{0}_{1}",(i-1),gold);
-					gifButton.Background=contentManager.Load<Texture2D>(string.Format("Textures/AchievementList/{0}/btn_getcoins",PopStarGame.Current.Language));
-					gifButton.Position=new Vector2(349,164+yAdjust);
-					gifButton.Pressed += getGift_Pressed;
-					gifButton.Released += getGift_Released;
-					backgroundLayer.AddChild(gifButton);
+					var giftButton = new Button();
+					giftButton.Name = string.Format("{0}_{1}",(i-1),gold);
+					giftButton.Background=contentManager.Load<Texture2D>(string.Format("Textures/AchievementList/{0}/btn_getcoins",PopStarGame.Current.Language));
+					giftButton.Position=new Vector2(349,164+yAdjust);
+					giftButton.Pressed += getGift_Pressed;
+					giftButton.Released += getGift_Released;
+					backgroundLayer.AddChild(giftButton);
 				}else{
 					var progressText=string.Format("{0}%", progress>100?100:progress);
 					backgroundLayer.AddChild(new Label{Position = new Vector2(403f,155+yAdjust), Origin=f15.MeasureString(progressText)/2, Text=progressText, Font=f15, Color=new Color(0,255,230)});//进度
@@ -449,7 +449,7 @@ namespace MelraRel.PopStar
 			base.LoadContent ();
 		}
 
-		public void addCompeleteLabel(int yAdjust){
+		public void addCompleteLabel(int yAdjust){
 			string content=PopStarGame.Current.Language == PopStarGame.Lan.ch?"已完成":"Completed";
 			backgroundLayer.AddChild(new Label{Position = new Vector2(403f,185+yAdjust), Origin=f15.MeasureString(content)/2, Text=content, Font=f15, Color=new Color(0,255,230)});//进度
 		}
@@ -467,7 +467,7 @@ namespace MelraRel.PopStar
 		private float dragCompleteSpeedY;
 		private float dragCompleteY;
 
-		private bool isDraged=false;
+		private bool isDragged=false;
 
 		public override bool HandleInput (InputState input)
 		{
@@ -480,7 +480,7 @@ namespace MelraRel.PopStar
 					actionMovedY=0f;
 					lastMovedY=0f;
 					dragCompleteSpeedY=0f;
-					isDraged = false;
+					isDragged = false;
 					break;
 
 				case TouchLocationState.Moved:
@@ -490,13 +490,13 @@ namespace MelraRel.PopStar
 					break;
 				
 				case TouchLocationState.Released:
-					if(!isDraged){
+					if(!isDragged){
 						if(System.Math.Abs(lastMovedY)>10f){
 							//判断边界
-							if(listPostionY>0||listPostionY+_listHeight+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT<MESSAGE_SCREEN_HEIGHT){
+							if(listPositionY>0||listPositionY+_listHeight+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT<MESSAGE_SCREEN_HEIGHT){
 								dragCompleteSpeedY=0;
 							}else{
-								isDraged = true;
+								isDragged = true;
 								dragCompleteSpeedY=lastMovedY/2f;
 							}
 						}
@@ -508,21 +508,21 @@ namespace MelraRel.PopStar
 			foreach (var gesture in input.Gestures) {
 				switch (gesture.GestureType) {
 				case GestureType.DragComplete:
-					if(listPostionY>0)dragCompleteY=-listPostionY;
-					else if(listPostionY+_listHeight+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT<MESSAGE_SCREEN_HEIGHT)dragCompleteY=MESSAGE_SCREEN_HEIGHT-listPostionY-_listHeight-LIST_SCROLL_LIMIT-LIST_SCROLL_DOWN_HEIGHT;
+					if(listPositionY>0)dragCompleteY=-listPositionY;
+					else if(listPositionY+_listHeight+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT<MESSAGE_SCREEN_HEIGHT)dragCompleteY=MESSAGE_SCREEN_HEIGHT-listPositionY-_listHeight-LIST_SCROLL_LIMIT-LIST_SCROLL_DOWN_HEIGHT;
 					if(dragCompleteY>0||dragCompleteY<0){
-						isDraged = true;
+						isDragged = true;
 					}
 					break; 
 				case GestureType.VerticalDrag:
 					actionMovedY+=gesture.Delta.Y;
 					moveListView(gesture.Delta.Y,false);
-					if(listPostionY>0||listPostionY+_listHeight+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT<MESSAGE_SCREEN_HEIGHT){
+					if(listPositionY>0||listPositionY+_listHeight+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT<MESSAGE_SCREEN_HEIGHT){
 						dragCompleteSpeedY=0;
 					}else{
 						dragCompleteSpeedY=gesture.Delta.Y;
 					}
-					isDraged=false;
+					isDragged=false;
 					break;
 				default:
 					break;
@@ -551,7 +551,7 @@ namespace MelraRel.PopStar
 			variableBank.achi_achievement_get[index]=true;
 			(sender as Button).Visible=false;
 			int yAdjust=MESSAGE_CELL_HEIGHT*index;
-			addCompeleteLabel(yAdjust);
+			addCompleteLabel(yAdjust);
 		}
 
 
@@ -575,62 +575,62 @@ namespace MelraRel.PopStar
 
 		public override void Update (TimeSpan elapsedTime, TimeSpan totalTime)
 		{
-			if(isDraged){
+			if(isDragged){
 				if(System.Math.Abs(dragCompleteSpeedY)>0f){//膨胀滑动惯性
 					dragCompleteSpeedY=MathHelper.SmoothStep (dragCompleteSpeedY, 0, 0.13F);
 					moveListView(dragCompleteSpeedY, true);
 				}else{
 					//自动位移
-					float lastDragedCompleteY=dragCompleteY;
+					float lastDraggedCompleteY=dragCompleteY;
 					dragCompleteY=MathHelper.SmoothStep (dragCompleteY, 0, 0.2F);
-					moveListView(lastDragedCompleteY-dragCompleteY, true);
+					moveListView(lastDraggedCompleteY-dragCompleteY, true);
 				}
 			}
 			base.Update (elapsedTime, totalTime);
 		}
 
 		private void moveListView(float movedY, bool isUpdate){
-			if(_listHeight > MESSAGE_SCREEN_HEIGHT || listPostionY < 0)
+			if(_listHeight > MESSAGE_SCREEN_HEIGHT || listPositionY < 0)
 			{
 				if (movedY != 0) {
 					var isMove=false;
 					if(movedY>0){//下拉
 						if(isUpdate){
-							if(listPostionY<0){
+							if(listPositionY<0){
 								isMove=true;
-								if(listPostionY+movedY>0){
-									movedY=-listPostionY;
+								if(listPositionY+movedY>0){
+									movedY=-listPositionY;
 								}
 							}
 						}else{
-							if(listPostionY-LIST_SCROLL_LIMIT<0){
+							if(listPositionY-LIST_SCROLL_LIMIT<0){
 								isMove=true;
-								if(listPostionY+movedY-LIST_SCROLL_LIMIT>0){
-									movedY=-listPostionY+LIST_SCROLL_LIMIT;
+								if(listPositionY+movedY-LIST_SCROLL_LIMIT>0){
+									movedY=-listPositionY+LIST_SCROLL_LIMIT;
 								}
 							}
 						}
 					}else{//上拉
 						if(isUpdate){
-							if(listPostionY+_listHeight+LIST_SCROLL_LIMIT>MESSAGE_SCREEN_HEIGHT){
+							if(listPositionY+_listHeight+LIST_SCROLL_LIMIT>MESSAGE_SCREEN_HEIGHT){
 								isMove=true;
-								if(listPostionY+_listHeight+movedY+LIST_SCROLL_LIMIT<MESSAGE_SCREEN_HEIGHT){
-									movedY=MESSAGE_SCREEN_HEIGHT-(listPostionY+_listHeight+LIST_SCROLL_LIMIT);
+								if(listPositionY+_listHeight+movedY+LIST_SCROLL_LIMIT<MESSAGE_SCREEN_HEIGHT){
+									movedY=MESSAGE_SCREEN_HEIGHT-(listPositionY+_listHeight+LIST_SCROLL_LIMIT);
 								}
 							}
 						}else{
-							if(listPostionY+_listHeight+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT>MESSAGE_SCREEN_HEIGHT){
+							if(listPositionY+_listHeight+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT>MESSAGE_SCREEN_HEIGHT){
 								isMove=true;
-								if(listPostionY+_listHeight+movedY+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT<MESSAGE_SCREEN_HEIGHT){
-									movedY=MESSAGE_SCREEN_HEIGHT-(listPostionY+_listHeight+LIST_SCROLL_LIMIT)-LIST_SCROLL_DOWN_HEIGHT;
+								if(listPositionY+_listHeight+movedY+LIST_SCROLL_LIMIT+LIST_SCROLL_DOWN_HEIGHT<MESSAGE_SCREEN_HEIGHT){
+									movedY=MESSAGE_SCREEN_HEIGHT-(listPositionY+_listHeight+LIST_SCROLL_LIMIT)-LIST_SCROLL_DOWN_HEIGHT;
 								}
 							}
 
 						}
 					}
 					if(isMove){
-						listPostionY += movedY;
-						backgroundLayer.Position = new Vector2(0,listPostionY);
+						listPositionY += movedY;
+						backgroundLayer.Position = new Vector2(0,listPositionY);
 					}
 				}
 			}
