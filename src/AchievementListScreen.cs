@@ -165,7 +165,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.excellentTimesAll/500f*100);
+						progress=(int)(variableBank.excellentTimesAll/500f*100);
 					}
 					break;
 				case 9:
@@ -177,7 +177,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.perfectTimesAll/100f*100);
+						progress=(int)(variableBank.perfectTimesAll/100f*100);
 					}
 					break;
 				case 10:
@@ -189,7 +189,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.impossibleTimesAll/50f*100);
+						progress=(int)(variableBank.impossibleTimesAll/50f*100);
 					}
 					break;
 				case 11:
@@ -201,7 +201,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.ohMyGodTimesAll/10f*100);
+						progress=(int)(variableBank.ohMyGodTimesAll/10f*100);
 					}
 					break;
 				case 12:
@@ -213,7 +213,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.ohMyGodTimesAll/200f*100);
+						progress=(int)(variableBank.ohMyGodTimesAll/200f*100);
 					}
 					break;
 				case 13:
@@ -237,7 +237,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.clearAllTimesAll/500f*100);
+						progress=(int)(variableBank.clearAllTimesAll/500f*100);
 					}
 					break;
 				case 15:
@@ -249,7 +249,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.clearAllTimesAll/1000f*100);
+						progress=(int)(variableBank.clearAllTimesAll/1000f*100);
 					}
 					break;
 				case 16:
@@ -273,7 +273,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.undoTimesAll/100f*100);
+						progress=(int)(variableBank.undoTimesAll/100f*100);
 					}
 					break;
 				case 18:
@@ -309,7 +309,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.undoTimesSaveAll/100f*100);
+						progress=(int)(variableBank.undoTimesSaveAll/100f*100);
 					}
 					break;
 				case 21:
@@ -357,7 +357,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.historyCoins/10000f*100);
+						progress=(int)(variableBank.historyCoins/10000f*100);
 					}
 					break;
 				case 25:
@@ -369,7 +369,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.gameoverCount/100f*100);
+						progress=(int)(variableBank.gameoverCount/100f*100);
 					}
 					break;
 				case 26:
@@ -381,7 +381,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.gameKeepTime/36000000f*100);
+						progress=(int)(variableBank.gameKeepTime/36000000f*100);
 					}
 					break;
 				case 27:
@@ -393,7 +393,7 @@ namespace MelraRel.PopStar
 						progress=100;
 					}else{
 						icon=unknow;
-						progress=(int)((float)variableBank.gameKeepTime/180000000f*100);
+						progress=(int)(variableBank.gameKeepTime/180000000f*100);
 					}
 					break;
 				case 28:
