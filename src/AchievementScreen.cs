@@ -59,8 +59,7 @@ namespace MelraRel.PopStar
                 variableBank.lastState = variableBank.state;
                 variableBank.state = GameState.Pause;
             }
-            MelraRel.Android.GameFramework.AudioManager manager = MelraRel.Android.GameFramework.AudioManager.Current;
-            manager.PlaySoundEffect("Achievement", false);
+            MelraRel.Android.GameFramework.AudioManager.Current.PlaySoundEffect("Achievement", false);
         }
 
         protected override void LoadContent()
@@ -352,7 +351,7 @@ namespace MelraRel.PopStar
             }
             Label medal = new Label();
             medal.Position = new Vector2(240f, 246f);
-            medal.Origin = new Vector2((float)(texture.Width / 2), (float)(texture.Height / 2));
+            medal.Origin = new Vector2(texture.Width / 2, texture.Height / 2);
             medal.Background = texture;
             layer1.AddChild(medal);
             int num = 0;
