@@ -66,18 +66,18 @@ namespace MelraRel.PopStar
         {
             base.BackKeyPressed += new EventHandler<CancelEventArgs>(Screen_BackKeyPressed);
             contentManager = new ContentManager(PopStarGame.Current.Services, "Content");
-            Layer layer1 = new Layer();
-            layer1.ZIndex = 1;
+            Layer layer = new Layer();
+            layer.ZIndex = 1;
             SpriteFont font = contentManager.Load<SpriteFont>(PopStarGame.Current.Language == PopStarGame.Lan.ch ? @"Fonts\Huakang25" : @"Fonts\RockoUltraFLF20");
-            SpriteFont font2 = contentManager.Load<SpriteFont>(PopStarGame.Current.Language == PopStarGame.Lan.ch ? @"Fonts\Huakang35" : @"Fonts\RockoUltraFLF35B");
-            SpriteFont font3 = contentManager.Load<SpriteFont>(PopStarGame.Current.Language == PopStarGame.Lan.ch ? @"Fonts\Huakang35" : @"Fonts\RockoUltraFLF30B");
+            SpriteFont largeTitleFont = contentManager.Load<SpriteFont>(PopStarGame.Current.Language == PopStarGame.Lan.ch ? @"Fonts\Huakang35" : @"Fonts\RockoUltraFLF35B");
+            SpriteFont smallTitleFont = contentManager.Load<SpriteFont>(PopStarGame.Current.Language == PopStarGame.Lan.ch ? @"Fonts\Huakang35" : @"Fonts\RockoUltraFLF30B");
             Label element = new Label();
             element.Position = new Vector2(58f, 218f);
             element.Background = contentManager.Load<Texture2D>(@"Textures\Achievement\kuang");
-            layer1.AddChild(element);
-            layer1.AddChild(new LightRotateSprite(base.Get<Texture2D>("Game", "rotate")));
-            SpriteFont font4 = font2;
-            SpriteFont font5 = font;
+            layer.AddChild(element);
+            layer.AddChild(new LightRotateSprite(base.Get<Texture2D>("Game", "rotate")));
+            SpriteFont titleFont = largeTitleFont;
+            SpriteFont textFont = font;
             string text = "";
             Texture2D texture = null;
             switch (variableBank.achievementType)
@@ -96,14 +96,14 @@ namespace MelraRel.PopStar
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "菜鸟进阶" : "Noob Growing";
                     title1 = title;
                     title2 = "";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "第10关通关" : "Pass the Level 10";
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement2");
                     break;
 
                 case 3:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了初窥门径勋章！" : "Great!I’ve got Hero Growing medal!";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "初窥门径" : "Hero Growling";
                     title1 = title;
                     title2 = "";
@@ -116,7 +116,7 @@ namespace MelraRel.PopStar
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "欢迎归来" : "Welcome Back";
                     title1 = title;
                     title2 = "";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "拯救紫色朗迪" : "Save the \r\npurple Roundy";
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement4");
                     break;
@@ -126,7 +126,7 @@ namespace MelraRel.PopStar
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "登堂入室" : "Reach the halo";
                     title1 = title;
                     title2 = "";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "第60关通关" : "Pass the Level 60";
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement5");
                     break;
@@ -187,14 +187,14 @@ namespace MelraRel.PopStar
 
                 case 12:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "神级般存在" : "Unbelievable Miracle";
                     title1 = "Unbelievable";
                     title2 = "Miracle";
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "获得200次\r\nOh My God!" : "Get Oh My God! 200 times";
                     if (PopStarGame.Current.Language != PopStarGame.Lan.ch)
                     {
-                        font5 = contentManager.Load<SpriteFont>(@"Fonts\RockoUltraFLF18");
+                        textFont = contentManager.Load<SpriteFont>(@"Fonts\RockoUltraFLF18");
                     }
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement12");
                     break;
@@ -211,7 +211,7 @@ namespace MelraRel.PopStar
                 case 14:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了职业清道夫勋章！" : "Great！I’ve got Professional Sweeper medal?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "职业清道夫" : "Professional Sweeper";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     title1 = "Professional";
                     title2 = "Sweeper";
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "获得500次全消" : "Get total clear 500 times";
@@ -223,7 +223,7 @@ namespace MelraRel.PopStar
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "超级清道夫" : "Super Sweeper";
                     title1 = title;
                     title2 = "";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "获得1000次全消" : "Get total clear \r\n1000 times";
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement15");
                     break;
@@ -240,7 +240,7 @@ namespace MelraRel.PopStar
                 case 17:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "太赞了！一起来比试吧！" : "Wow! Multiple opportunities! Want a try?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "反复无常" : "Play Fast And Loose";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     title1 = "Play Fast";
                     title2 = "And Loose";
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "使用100次Undo" : "Use Undo 100 times";
@@ -268,7 +268,7 @@ namespace MelraRel.PopStar
                 case 20:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "太赞了！一起来比试吧！" : "Wow! Multiple opportunities! Want a try?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "复活专业户" : "Save Me Specialist";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     title1 = "Save Me";
                     title2 = "Specialist";
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "使用100次重玩本关" : "Use Save Me 100 times";
@@ -277,7 +277,7 @@ namespace MelraRel.PopStar
 
                 case 21:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "就差一点" : "Just a Bit More";
                     title1 = title;
                     title2 = "";
@@ -297,7 +297,7 @@ namespace MelraRel.PopStar
                 case 23:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "闪电过关" : "Lightning Action";
-                    font4 = font3;
+                    titleFont = smallTitleFont;
                     title1 = "Lightning Action";
                     title2 = "";
                     text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "10秒内过关" : "Level up \r\nwithin 10 seconds";
@@ -353,55 +353,55 @@ namespace MelraRel.PopStar
             medal.Position = new Vector2(240f, 246f);
             medal.Origin = new Vector2(texture.Width / 2, texture.Height / 2);
             medal.Background = texture;
-            layer1.AddChild(medal);
-            int num = 0;
+            layer.AddChild(medal);
+            int textOffsetY = 0;
             if ((PopStarGame.Current.Language == PopStarGame.Lan.ch) || ((PopStarGame.Current.Language == PopStarGame.Lan.en) && (title2 == "")))
             {
-                Label label2 = new Label();
-                label2.Position = new Vector2(70f, 345f);
-                label2.Width = 335;
-                label2.Alignment = AlignmentType.Center;
-                label2.Font = font4;
-                label2.Color = new Color(0xfc, 0xce, 2);
-                label2.Text = title;
-                layer1.AddChild(label2);
+                Label titleLabel = new Label();
+                titleLabel.Position = new Vector2(70f, 345f);
+                titleLabel.Width = 335;
+                titleLabel.Alignment = AlignmentType.Center;
+                titleLabel.Font = titleFont;
+                titleLabel.Color = new Color(0xfc, 0xce, 2);
+                titleLabel.Text = title;
+                layer.AddChild(titleLabel);
             }
             else
             {
-                Label label3 = new Label();
-                label3.Position = new Vector2(70f, 325f);
-                label3.Width = 335;
-                label3.Alignment = AlignmentType.Center;
-                label3.Font = font4;
-                label3.Color = new Color(0xfc, 0xce, 2);
-                label3.Text = title1;
-                layer1.AddChild(label3);
-                Label label4 = new Label();
-                label4.Position = new Vector2(70f, 365f);
-                label4.Width = 335;
-                label4.Alignment = AlignmentType.Center;
-                label4.Font = font4;
-                label4.Color = new Color(0xfc, 0xce, 2);
-                label4.Text = title2;
-                layer1.AddChild(label4);
-                num = 10;
+                Label titleLine1Label = new Label();
+                titleLine1Label.Position = new Vector2(70f, 325f);
+                titleLine1Label.Width = 335;
+                titleLine1Label.Alignment = AlignmentType.Center;
+                titleLine1Label.Font = titleFont;
+                titleLine1Label.Color = new Color(0xfc, 0xce, 2);
+                titleLine1Label.Text = title1;
+                layer.AddChild(titleLine1Label);
+                Label titleLine2Label = new Label();
+                titleLine2Label.Position = new Vector2(70f, 365f);
+                titleLine2Label.Width = 335;
+                titleLine2Label.Alignment = AlignmentType.Center;
+                titleLine2Label.Font = titleFont;
+                titleLine2Label.Color = new Color(0xfc, 0xce, 2);
+                titleLine2Label.Text = title2;
+                layer.AddChild(titleLine2Label);
+                textOffsetY = 10;
             }
-            Label label5 = new Label();
-            label5.Position = new Vector2(70f, 386 + num);
-            label5.Alignment = AlignmentType.Center;
-            label5.Width = 335;
-            label5.Height = 100;
-            label5.Font = font5;
-            label5.Color = Color.White;
-            label5.Text = text;
-            layer1.AddChild(label5);
+            Label textLabel = new Label();
+            textLabel.Position = new Vector2(70f, 386 + textOffsetY);
+            textLabel.Alignment = AlignmentType.Center;
+            textLabel.Width = 335;
+            textLabel.Height = 100;
+            textLabel.Font = textFont;
+            textLabel.Color = Color.White;
+            textLabel.Text = text;
+            layer.AddChild(textLabel);
 
             buttonCancel = new Button();
             buttonCancel.Background = contentManager.Load<Texture2D>(@"Textures\Achievement\btn_close");
             buttonCancel.Position = new Vector2(368f, 205f);
             buttonCancel.Released += new EventHandler<TouchEventArgs>(buttonCancel_Released);
-            layer1.AddChild(buttonCancel);
-            base.AddLayer(layer1);
+            layer.AddChild(buttonCancel);
+            base.AddLayer(layer);
             base.LoadContent();
         }
 
