@@ -82,7 +82,7 @@ namespace MelraRel.PopStar
             Texture2D texture = null;
             switch (variableBank.achievementType)
             {
-                case 1:
+                case PASS_STAGE_1:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了新手上路勋章！" : "Great!I’ve got Rookie Start medal!";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "新手上路" : "Rookie Start";
                     title1 = title;
@@ -91,7 +91,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement1");
                     break;
 
-                case 2:
+                case PASS_STAGE_10:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了菜鸟进阶勋章！" : "Great!I’ve got Noob Growing medal!";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "菜鸟进阶" : "Noob Growing";
                     title1 = title;
@@ -101,7 +101,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement2");
                     break;
 
-                case 3:
+                case PASS_STAGE_30:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了初窥门径勋章！" : "Great!I’ve got Hero Growing medal!";
                     titleFont = smallTitleFont;
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "初窥门径" : "Hero Growling";
@@ -111,7 +111,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement3");
                     break;
 
-                case 4:
+                case PASS_STAGE_50:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了欢迎归来勋章！" : "Great!I’ve got Welcome Back medal!";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "欢迎归来" : "Welcome Back";
                     title1 = title;
@@ -121,7 +121,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement4");
                     break;
 
-                case 5:
+                case PASS_STAGE_60:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了登堂入室勋章！" : "Great!I’ve got Reach the halo medal!";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "登堂入室" : "Reach the halo";
                     title1 = title;
@@ -131,7 +131,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement5");
                     break;
 
-                case 6:
+                case PASS_STAGE_80:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了个中高手勋章！" : "Great!I’ve got Brave Hero medal!";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "个中高手" : "Brave Hero";
                     title1 = title;
@@ -140,7 +140,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement6");
                     break;
 
-                case 7:
+                case PASS_STAGE_100:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了大团圆勋章！" : "Great!I’ve got Happy Reunion medal!";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "大团圆" : "Happy Reunion";
                     title1 = title;
@@ -149,7 +149,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement7");
                     break;
 
-                case 8:
+                case Excellent_500:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     title = "Excellent";
                     title1 = title;
@@ -158,7 +158,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement8");
                     break;
 
-                case 9:
+                case Perfect_100:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     title = "Perfect";
                     title1 = title;
@@ -167,7 +167,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement9");
                     break;
 
-                case 10:
+                case Impossible_50:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     title = "Impossible";
                     title1 = title;
@@ -176,7 +176,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement10");
                     break;
 
-                case 11:
+                case OhMyGod_10:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     title = "Oh My God!";
                     title1 = title;
@@ -185,7 +185,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement11");
                     break;
 
-                case 12:
+                case OhMyGod_200:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     titleFont = smallTitleFont;
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "神级般存在" : "Unbelievable Miracle";
@@ -199,7 +199,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement12");
                     break;
 
-                case 13:
+                case CLEAR_ALL_1:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了清道夫勋章！" : "Great！I’ve got Sweeper medal?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "清道夫" : "Sweeper";
                     title1 = title;
@@ -208,7 +208,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement13");
                     break;
 
-                case 14:
+                case CLEAR_ALL_500:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了职业清道夫勋章！" : "Great！I’ve got Professional Sweeper medal?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "职业清道夫" : "Professional Sweeper";
                     titleFont = smallTitleFont;
@@ -218,7 +218,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement14");
                     break;
 
-                case 15:
+                case CLEAR_ALL_1000:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了超级清道夫勋章！" : "Great！I’ve got Super Sweeper medal?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "超级清道夫" : "Super Sweeper";
                     title1 = title;
@@ -228,7 +228,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement15");
                     break;
 
-                case 16:
+                case UNDO_1:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "太赞了！一起来比试吧！" : "Wow! Multiple opportunities! Want a try?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我后悔了！" : "I Regret it!";
                     title1 = title;
@@ -237,7 +237,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement16");
                     break;
 
-                case 17:
+                case UNDO_100:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "太赞了！一起来比试吧！" : "Wow! Multiple opportunities! Want a try?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "反复无常" : "Play Fast And Loose";
                     titleFont = smallTitleFont;
@@ -247,7 +247,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement17");
                     break;
 
-                case 18:
+                case COST_1:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "太赞了！一起来比试吧！" : "Wow! Multiple opportunities! Want a try?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "更多金币！" : "More Coins!";
                     title1 = title;
@@ -256,7 +256,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement18");
                     break;
 
-                case 19:
+                case SAVEME_1:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "太赞了！一起来比试吧！" : "Wow! Multiple opportunities! Want a try?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "重玩本关！" : "SAVE ME!";
                     title1 = title;
@@ -265,7 +265,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement19");
                     break;
 
-                case 20:
+                case SAVEME_100:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "太赞了！一起来比试吧！" : "Wow! Multiple opportunities! Want a try?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "复活专业户" : "Save Me Specialist";
                     titleFont = smallTitleFont;
@@ -275,7 +275,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement20");
                     break;
 
-                case 21:
+                case LEFT_1:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     titleFont = smallTitleFont;
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "就差一点" : "Just a Bit More";
@@ -285,7 +285,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement21");
                     break;
 
-                case 22:
+                case PASS_IN_ONE_MINUTE:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "眼疾手快" : "Quick Action";
                     title1 = title;
@@ -294,7 +294,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement22");
                     break;
 
-                case 23:
+                case PASS_IN_HALF_MINUTE:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "闪电过关" : "Lightning Action";
                     titleFont = smallTitleFont;
@@ -304,7 +304,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement23");
                     break;
 
-                case 24:
+                case HAVE_10000_COIN:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了大富翁勋章！" : "Great!I’ve got Zillionaire medal！";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "大富翁" : "Zillionaire";
                     title1 = title;
@@ -313,7 +313,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement24");
                     break;
 
-                case 25:
+                case COMPLETE_100:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了身经百战勋章！" : "Great!I’ve got Battle-scarred medal！";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "身经百战" : "Battle-scarred";
                     title1 = title;
@@ -322,7 +322,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement25");
                     break;
 
-                case 26:
+                case COST_TIME_36000:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了忠实玩家勋章！" : "Great!I’ve got Faithful Player medal！";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "忠实玩家" : "Faithful Player";
                     title1 = title;
@@ -331,7 +331,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement26");
                     break;
 
-                case 27:
+                case COST_TIME_180000:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "好棒啊！我获得了骨灰玩家勋章！" : "Great!I’ve got Super Player medal！";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "骨灰玩家" : "Super Player";
                     title1 = title;
@@ -340,7 +340,7 @@ namespace MelraRel.PopStar
                     texture = contentManager.Load<Texture2D>(@"Textures\Achievement\achievement27");
                     break;
 
-                case 28:
+                case LEVEL_TOP_10:
                     variableBank.titleForShare = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "我厉害吧！有谁想来挑战我吗？" : "Awesome!Who want to challenge me?";
                     title = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "名列前茅" : "Top 10%";
                     title1 = title;

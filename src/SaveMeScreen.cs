@@ -362,7 +362,7 @@ namespace MelraRel.PopStar {
 								if (variableBank.undoTimesSaveAll == 1) {
 									if (!variableBank.achi_saveme_1 && variableBank.state != GameState.Pause) {//这个判断方式不然导致此成就被报中
 										variableBank.achi_saveme_1 = true;
-										variableBank.achievementType = 19;
+										variableBank.achievementType = AchievementScreen.SAVEME_1;
 										Popup(new AchievementScreen() {
 											Scale = 0,
 											Origin = new Vector2(240, 400),
@@ -374,7 +374,7 @@ namespace MelraRel.PopStar {
 								} else if (variableBank.undoTimesSaveAll == 100) {
 									if (!variableBank.achi_saveme_100 && variableBank.state != GameState.Pause) {
 										variableBank.achi_saveme_100 = true;
-										variableBank.achievementType = 20;
+										variableBank.achievementType = AchievementScreen.SAVEME_100;
 										Popup(new AchievementScreen() {
 											Scale = 0,
 											Origin = new Vector2(240, 400),

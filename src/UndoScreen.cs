@@ -293,7 +293,7 @@ namespace MelraRel.PopStar
                                     if (!variableBank.achi_undo_1 && variableBank.state != GameState.Pause)
                                     {
                                         variableBank.achi_undo_1 = true;
-                                        variableBank.achievementType = 16;
+                                        variableBank.achievementType = AchievementScreen.UNDO_1;
                                         Popup(new AchievementScreen { Scale = 0f, Origin = new Vector2(240, 400), Width = 480, Height = 800, Position = new Vector2(240, 400), }, new AEScaleEffect(TimeSpan.FromSeconds(0.2f), 1));
                                     }
                                 }
@@ -302,7 +302,7 @@ namespace MelraRel.PopStar
                                     && variableBank.state != GameState.Pause)
                                 {
                                     variableBank.achi_undo_100 = true;
-                                    variableBank.achievementType = 17;
+                                    variableBank.achievementType = AchievementScreen.UNDO_100;
                                     Popup(new AchievementScreen { Scale = 0f, Origin = new Vector2(240, 400), Width = 480, Height = 800, Position = new Vector2(240, 400), }, new AEScaleEffect(TimeSpan.FromSeconds(0.2f), 1));
                                 }
                             }
