@@ -224,7 +224,7 @@ namespace MelraRel.PopStar
         public override void Update(TimeSpan elapsedTime, TimeSpan totalTime)
         {
             int cnt = 0;
-            bool flag = false;        
+            bool isUndoScaling = false;        
 
             #region update state
             for (int x_ = jewels_.GetLowerBound(0); x_ <= jewels_.GetUpperBound(0); x_++)
@@ -236,10 +236,10 @@ namespace MelraRel.PopStar
                     if (jewel_ != null)
                     {
                         jewel_.Update(elapsedTime, totalTime, variableBank);
-                        if (!flag
+                        if (!isUndoScaling
                             && jewel_.state == RoundyState.UndoScale)
                         {
-                            flag = true;
+                            isUndoScaling = true;
                         }
                     }
                     cnt++;
@@ -279,7 +279,7 @@ namespace MelraRel.PopStar
                     {
                         if (UndoLayer.Position.Y < -800)
                         {
-                            if (!flag)
+                            if (!isUndoScaling)
                             {
                                 variableBank.state = GameState.Playing;
                                 variableBank.IsCanceled = false;
