@@ -79,7 +79,7 @@ namespace MelraRel.PopStar
             variableBank.GameMode = PopStarGame.Current.GameModes[0];
 
             variableBank.moveColumnCount = 0;
-            variableBank.tmpColumn = 10; 
+            variableBank.tmpColumn = COLUMN; 
 
 
             UndoButton = new Button();
