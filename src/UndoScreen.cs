@@ -571,10 +571,10 @@ namespace MelraRel.PopStar
             variableBank.state = GameState.Undo;
             variableBank.maskAlpha = 1.0f;
 
-            setUndoLableInfo();
+            setUndoLabelInfo();
         }
 
-        public void setUndoLableInfo()
+        public void setUndoLabelInfo()
         {
             var coinStep = variableBank.coinsSteps[variableBank.scoreSteps.Count - 1];
 
