@@ -61,75 +61,75 @@ namespace MelraRel.PopStar
                 Width = 480, Height = 800
             };
             AddLayer(buttonLayer);
-			Label label_eG = new Label
+			Label backgroundLabel = new Label
 			{
 				Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/{0}/bg_pause", PopStarGame.Current.Language)),
 				Position = new Vector2(41, 83)
 			};
-			buttonLayer.AddChild(label_eG);
+			buttonLayer.AddChild(backgroundLabel);
 			
             // Button
-            Button button_eG = new Button();
-            button_eG.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_start"));
-            button_eG.Position = new Vector2(180, 177);
-            button_eG.Pressed += new EventHandler<TouchEventArgs>(PlayButton_Pressed);
-            button_eG.Released += new EventHandler<TouchEventArgs>(PlayButton_Released);
+            Button playButton = new Button();
+            playButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_start"));
+            playButton.Position = new Vector2(180, 177);
+            playButton.Pressed += new EventHandler<TouchEventArgs>(PlayButton_Pressed);
+            playButton.Released += new EventHandler<TouchEventArgs>(PlayButton_Released);
 			
-			buttonLayer.AddChild(button_eG);
+			buttonLayer.AddChild(playButton);
 			
-			Button button_eG1 = new Button();
-			button_eG1.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_newgame"));
-			button_eG1.Position = new Vector2(180, 301);
-			button_eG1.Pressed += new EventHandler<TouchEventArgs>(RestartButton_Pressed);
-			button_eG1.Released += new EventHandler<TouchEventArgs>(RestartButton_Released);
-			buttonLayer.AddChild(button_eG1);
+			Button restartButton = new Button();
+			restartButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_newgame"));
+			restartButton.Position = new Vector2(180, 301);
+			restartButton.Pressed += new EventHandler<TouchEventArgs>(RestartButton_Pressed);
+			restartButton.Released += new EventHandler<TouchEventArgs>(RestartButton_Released);
+			buttonLayer.AddChild(restartButton);
 			
-			Button button_eG2 = new Button();
-			button_eG2.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_menu"));
-			button_eG2.Position = new Vector2(180, 427);
-			button_eG2.Pressed += new EventHandler<TouchEventArgs>(MenuButton_Pressed);
-			button_eG2.Released += new EventHandler<TouchEventArgs>(MenuButton_Released);			
+			Button menuButton = new Button();
+			menuButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_menu"));
+			menuButton.Position = new Vector2(180, 427);
+			menuButton.Pressed += new EventHandler<TouchEventArgs>(MenuButton_Pressed);
+			menuButton.Released += new EventHandler<TouchEventArgs>(MenuButton_Released);			
 			
-			buttonLayer.AddChild(button_eG2);
-			Button button_eG3 = new Button();
+			buttonLayer.AddChild(menuButton);
+			Button soundButton = new Button();
             if (variableBank.IsPlaySounds == true)
-                button_eG3.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_sound"));
+                soundButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_sound"));
             else
-                button_eG3.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_sound_off"));
+                soundButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_sound_off"));
 
-			button_eG3.Position = new Vector2(64, 568);
-			button_eG3.Released += new EventHandler<TouchEventArgs>(SoundButton_Released);
+			soundButton.Position = new Vector2(64, 568);
+			soundButton.Released += new EventHandler<TouchEventArgs>(SoundButton_Released);
 			
-			buttonLayer.AddChild(button_eG3);
-			Button button_eG4 = new Button();
+			buttonLayer.AddChild(soundButton);
+			Button musicButton = new Button();
             if (variableBank.IsPlayMusic == true)
-                button_eG4.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_music"));
+                musicButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_music"));
             else
-                button_eG4.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_music_off"));
+                musicButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_music_off"));
 			
-			button_eG4.Position = new Vector2(154, 568);
-			button_eG4.Released += new EventHandler<TouchEventArgs>(MusicButton_Released);
+			musicButton.Position = new Vector2(154, 568);
+			musicButton.Released += new EventHandler<TouchEventArgs>(MusicButton_Released);
 			
-			buttonLayer.AddChild(button_eG4);
-			Button button_eG5 = new Button();
+			buttonLayer.AddChild(musicButton);
+			Button vibrateButton = new Button();
             if (variableBank.IsWaSound == true)
-                button_eG5.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_vibrate"));
+                vibrateButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_vibrate"));
             else
-                button_eG5.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_vibrate_off"));
+                vibrateButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_vibrate_off"));
 			
-			button_eG5.Position = new Vector2(243, 568);
-			button_eG5.Released += new EventHandler<TouchEventArgs>(VibrateButton_Released);
+			vibrateButton.Position = new Vector2(243, 568);
+			vibrateButton.Released += new EventHandler<TouchEventArgs>(VibrateButton_Released);
 			
-			buttonLayer.AddChild(button_eG5);
-			Button button_eG6 = new Button();
+			buttonLayer.AddChild(vibrateButton);
+			Button effectButton = new Button();
             if (variableBank.IsPlayEffect == true)
-                button_eG6.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_effect"));
+                effectButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_effect"));
             else
-                button_eG6.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_effect_off"));
+                effectButton.Background = contentManager.Load<Texture2D>(string.Format("Textures/PauseScreen/btn_effect_off"));
 
-			button_eG6.Position = new Vector2(335, 568);
-			button_eG6.Released += new EventHandler<TouchEventArgs>(EffectButton_Released);
-			buttonLayer.AddChild(button_eG6);
+			effectButton.Position = new Vector2(335, 568);
+			effectButton.Released += new EventHandler<TouchEventArgs>(EffectButton_Released);
+			buttonLayer.AddChild(effectButton);
 			
             base.LoadContent();
         }
