@@ -67,31 +67,31 @@ namespace MelraRel.PopStar
                 Position = new Vector2(75, 110)
             });
 
-            Button sound = new Button();
+            Button musicButton = new Button();
             if (variableBank.IsPlayMusic)
             {
-                sound.Background = contentManager.Load<Texture2D>("Textures/PauseScreen/btn_music");
+                musicButton.Background = contentManager.Load<Texture2D>("Textures/PauseScreen/btn_music");
             }
             else
             {
-                sound.Background = contentManager.Load<Texture2D>("Textures/PauseScreen/btn_music_off");
+                musicButton.Background = contentManager.Load<Texture2D>("Textures/PauseScreen/btn_music_off");
             }
-            sound.Position = new Vector2(165, 276);
-            sound.Released += MusicButton_Released;
-            buttonLayer.AddChild(sound);
+            musicButton.Position = new Vector2(165, 276);
+            musicButton.Released += MusicButton_Released;
+            buttonLayer.AddChild(musicButton);
 
-            Button music = new Button();
+            Button soundButton = new Button();
             if (variableBank.IsPlaySounds)
             {
-                music.Background = contentManager.Load<Texture2D>("Textures/PauseScreen/btn_sound");
+                soundButton.Background = contentManager.Load<Texture2D>("Textures/PauseScreen/btn_sound");
             }
             else
             {
-                music.Background = contentManager.Load<Texture2D>("Textures/PauseScreen/btn_sound_off");
+                soundButton.Background = contentManager.Load<Texture2D>("Textures/PauseScreen/btn_sound_off");
             }
-            music.Position = new Vector2(165, 361);
-            music.Released += SoundButton_Released;
-            buttonLayer.AddChild(music);
+            soundButton.Position = new Vector2(165, 361);
+            soundButton.Released += SoundButton_Released;
+            buttonLayer.AddChild(soundButton);
 
             Button vibrate = new Button();
             if (variableBank.IsWaSound)
