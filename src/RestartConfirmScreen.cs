@@ -46,7 +46,7 @@ namespace MelraRel.PopStar
             BackKeyPressed += Screen_BackKeyPressed;
 
             contentManager = new ContentManager(
-                          (PopStarGame.Current as Microsoft.Xna.Framework.Game).Services,
+                          PopStarGame.Current.Services,
                           "Content");
 
             bk = new Color(7, 8, 18, 180).ToTexture2D((Context as AEGame).GraphicsDevice, 480, 800);

@@ -45,7 +45,7 @@ namespace MelraRel.PopStar
             variableBank = PopStarGame.Current.variableBank;
 
             contentManager = new ContentManager(
-                                (PopStarGame.Current as Microsoft.Xna.Framework.Game).Services,
+                                PopStarGame.Current.Services,
                                 "Content");
 
             BackKeyPressed += Screen_BackKeyPressed;
