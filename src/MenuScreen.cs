@@ -67,7 +67,7 @@ namespace MelraRel.PopStar
             set;
         }
         private WinkSprite roundyBoy;
-        private WinkSprite rouni;
+        private WinkSprite roundyGirl;
         private bool hasPro = false;
         #endregion
         public MenuScreen()
@@ -110,9 +110,9 @@ namespace MelraRel.PopStar
             popRoundy.Background = contentManager.Load<Texture2D>(string.Format("Textures/MenuScreen/{0}/bg_homepage3", PopStarGame.Current.Language));
             bgLayer.AddChild(popRoundy);
             roundyBoy = new WinkSprite(new Vector2(0, 800), contentManager.Load<Texture2D>("Textures/MenuScreen/bg_roundy_boy"));
-            rouni = new WinkSprite(new Vector2(233, 800), contentManager.Load<Texture2D>("Textures/MenuScreen/bg_roundy_girl"));
+            roundyGirl = new WinkSprite(new Vector2(233, 800), contentManager.Load<Texture2D>("Textures/MenuScreen/bg_roundy_girl"));
             bgLayer.AddChild(roundyBoy);
-            bgLayer.AddChild(rouni);
+            bgLayer.AddChild(roundyGirl);
             Label bgBackground2 = new Label();
             bgBackground2.Position = new Vector2(0, 479);
             bgBackground2.Background = contentManager.Load<Texture2D>("Textures/MenuScreen/bg_homepage5");
@@ -281,7 +281,7 @@ namespace MelraRel.PopStar
                 else if (cs == ClickState.Shop)
                 {
                     roundyBoy.Position = new Vector2(0, 800);
-                    rouni.Position = new Vector2(233, 800);
+                    roundyGirl.Position = new Vector2(233, 800);
                     popRoundy.Position = new Vector2(103, -300);
                 }
                 else
@@ -704,15 +704,15 @@ namespace MelraRel.PopStar
                             roundyBoy.Position = new Vector2(0, roundyBoy.Position.Y - 45);
                         }
                     }
-                    if(rouni.Position.Y != 289)
+                    if(roundyGirl.Position.Y != 289)
                      {
-                        if (rouni.Position.Y < 289)
+                        if (roundyGirl.Position.Y < 289)
                         {
-                            rouni.Position = new Vector2(233, 289);
+                            roundyGirl.Position = new Vector2(233, 289);
                         }
                         else
                         {
-                            rouni.Position = new Vector2(233, rouni.Position.Y - 45);
+                            roundyGirl.Position = new Vector2(233, roundyGirl.Position.Y - 45);
                         }
                     }
                 }
