@@ -559,10 +559,10 @@ namespace MelraRel.PopStar
             if (eclipseTime > 300)
             {
                 eclipseTime = 0;
-                int temp = 0;
+                int kind = 0;
                 if (RandomFocatry.random.Next(5) > 3)
-                    temp = 1;
-                CoinFallingWSprite cfone= new CoinFallingWSprite(new Vector2(RandomFocatry.ARandomB(-10, 490), RandomFocatry.ARandomB(-300, -50)), temp == 0 ? coinTexture : coinTextureFrame,temp);
+                    kind = 1;
+                CoinFallingWSprite cfone= new CoinFallingWSprite(new Vector2(RandomFocatry.ARandomB(-10, 490), RandomFocatry.ARandomB(-300, -50)), kind == 0 ? coinTexture : coinTextureFrame,kind);
                 
                 coinLayer.AddChild(cfone);
                 coinFallingList.Add(cfone);
