@@ -31,8 +31,8 @@ namespace MelraRel.PopStar
 
         Button recommendButton;
         List<CoinFallingWSprite> coinFallingList;
-        int eclipseTime;
-        int eclipseTime1;        
+        int coinElapsedTime;
+        int introElapsedTime;        
         Layer coinLayer;
         Label PurchasedCountLabel;
         float fallingSpeed = 0;
@@ -555,10 +555,10 @@ namespace MelraRel.PopStar
                 if (RecommendGameManager.Current.Recommend != null)
                     RecommendGameManager.Current.NextRecommend();
             }
-            eclipseTime += elapsedTime.Milliseconds;
-            if (eclipseTime > 300)
+            coinElapsedTime += elapsedTime.Milliseconds;
+            if (coinElapsedTime > 300)
             {
-                eclipseTime = 0;
+                coinElapsedTime = 0;
                 int kind = 0;
                 if (RandomFocatry.random.Next(5) > 3)
                     kind = 1;
@@ -592,7 +592,7 @@ namespace MelraRel.PopStar
                     (Context as PopStarGame).timeDelayToGet = TimeSpan.FromSeconds(5 * Math.Pow(2, (Context as PopStarGame).currentDatio));
                 }
             }
-            if (eclipseTime1 > 500)
+            if (introElapsedTime > 500)
             { 
                 if (!isOnPosition)
                 {
@@ -719,7 +719,7 @@ namespace MelraRel.PopStar
             }
             else
             {
-                eclipseTime1+=elapsedTime.Milliseconds;
+                introElapsedTime+=elapsedTime.Milliseconds;
             }
             #endregion
         }
