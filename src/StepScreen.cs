@@ -36,7 +36,7 @@ namespace MelraRel.PopStar
         Texture2D stepRed, stepGray, step1Off, step1On, step10Off, step10On,
         step20Off, step20On, step30Off, step30On, step40Off, step40On, step50Off, step50On,
         step60Off, step60On, step70Off, step70On, step80Off, step80On, step90Off, step90On,
-        step100Off, step100On, longzidi, longzikuang, roungdy50, roungdy100, openbackground, bigroundy50, bigroundy100;
+        step100Off, step100On, longzidi, longzikuang, roundy50, roundy100, openbackground, bigroundy50, bigroundy100;
         int frame = 0;
         List<bool> routeOver;
 
@@ -122,8 +122,8 @@ namespace MelraRel.PopStar
             step100On = contentManager.Load<Texture2D>("Textures/StepScreen/100_2");
             longzidi = contentManager.Load<Texture2D>("Textures/StepScreen/longzi1");
             longzikuang = contentManager.Load<Texture2D>("Textures/StepScreen/longzi3");
-            roungdy50 = contentManager.Load<Texture2D>("Textures/StepScreen/longzi2");
-            roungdy100 = contentManager.Load<Texture2D>("Textures/StepScreen/longzi");
+            roundy50 = contentManager.Load<Texture2D>("Textures/StepScreen/longzi2");
+            roundy100 = contentManager.Load<Texture2D>("Textures/StepScreen/longzi");
             openbackground = contentManager.Load<Texture2D>("Textures/StepScreen/openbackground");
             bigroundy50 = contentManager.Load<Texture2D>("Textures/StepScreen/bigroundy");
             bigroundy100 = contentManager.Load<Texture2D>("Textures/StepScreen/bigroundy2");
@@ -302,8 +302,8 @@ namespace MelraRel.PopStar
             if (variableBank.level < 50 || (variableBank.level == 50 && variableBank.state == GameState.ShowAnime))
             {
                 this.buttonLayer.AddChild(new Label { Name = "cagedi50", Position = new Vector2(376f, 1189f), Background = longzidi });
-                crs50Position = new Vector2((float)(376 + roungdy50.Width / 2), (float)(1189 + roungdy50.Height / 2));
-                crs50 = new CageRoundySprite(crs50Position, roungdy50);
+                crs50Position = new Vector2((float)(376 + roundy50.Width / 2), (float)(1189 + roundy50.Height / 2));
+                crs50 = new CageRoundySprite(crs50Position, roundy50);
                 this.buttonLayer.AddChild(crs50);
                 var crsLabel = new Button { Name = "cagekuang50", Position = new Vector2(376, 1189), Background = longzikuang };
                 crsLabel.Pressed += roundy_Released;
@@ -312,8 +312,8 @@ namespace MelraRel.PopStar
             if (variableBank.level < 100 || (variableBank.level == 100 && variableBank.state == GameState.ShowAnime))
             {
                 this.buttonLayer.AddChild(new Label { Name = "cagedi100", Position = new Vector2(313f, 417f), Background = longzidi });
-                crs100Position = new Vector2((float)(313 + roungdy50.Width / 2), (float)(417 + roungdy50.Height / 2));
-                crs100 = new CageRoundySprite(crs100Position, roungdy100);
+                crs100Position = new Vector2((float)(313 + roundy50.Width / 2), (float)(417 + roundy50.Height / 2));
+                crs100 = new CageRoundySprite(crs100Position, roundy100);
                 this.buttonLayer.AddChild(crs100);
                 var crsLabel = new Button { Name = "cagekuang100", Position = new Vector2(313, 417), Background = longzikuang };
                 crsLabel.Pressed += roundy_Released;
