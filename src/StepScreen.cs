@@ -302,7 +302,7 @@ namespace MelraRel.PopStar
             if (variableBank.level < 50 || (variableBank.level == 50 && variableBank.state == GameState.ShowAnime))
             {
                 this.buttonLayer.AddChild(new Label { Name = "cagedi50", Position = new Vector2(376f, 1189f), Background = longzidi });
-                crs50Position = new Vector2((float)(376 + roundy50.Width / 2), (float)(1189 + roundy50.Height / 2));
+                crs50Position = new Vector2(376 + roundy50.Width / 2, 1189 + roundy50.Height / 2);
                 crs50 = new CageRoundySprite(crs50Position, roundy50);
                 this.buttonLayer.AddChild(crs50);
                 var crsLabel = new Button { Name = "cagekuang50", Position = new Vector2(376, 1189), Background = longzikuang };
@@ -312,7 +312,7 @@ namespace MelraRel.PopStar
             if (variableBank.level < 100 || (variableBank.level == 100 && variableBank.state == GameState.ShowAnime))
             {
                 this.buttonLayer.AddChild(new Label { Name = "cagedi100", Position = new Vector2(313f, 417f), Background = longzidi });
-                crs100Position = new Vector2((float)(313 + roundy50.Width / 2), (float)(417 + roundy50.Height / 2));
+                crs100Position = new Vector2(313 + roundy50.Width / 2, 417 + roundy50.Height / 2);
                 crs100 = new CageRoundySprite(crs100Position, roundy100);
                 this.buttonLayer.AddChild(crs100);
                 var crsLabel = new Button { Name = "cagekuang100", Position = new Vector2(313, 417), Background = longzikuang };
@@ -713,7 +713,7 @@ namespace MelraRel.PopStar
                     xx = p.X + 20;
                 }
                 p2 = new Vector2(xx, p.Y - 10);
-                int c = (int)(((float)variableBank.listLevelStat[variableBank.maxLevel - 1] / (float)variableBank.listLevelStat[0]) * 100);
+                int c = (int)(((float)variableBank.listLevelStat[variableBank.maxLevel - 1] / variableBank.listLevelStat[0]) * 100);
 
                 this.buttonLayer.AddChild(new Label
                 {
