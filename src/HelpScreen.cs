@@ -146,8 +146,7 @@ namespace MelraRel.PopStar
             base.HandleInput(input);
             foreach (GestureSample sample in input.Gestures)
             {
-                GestureType gestureType = sample.GestureType;
-                switch (gestureType)
+                switch (sample.GestureType)
                 {
                     case GestureType.DragComplete:
                         if (this.dragX > 20.0)
