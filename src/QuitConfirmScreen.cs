@@ -144,8 +144,8 @@ namespace MelraRel.PopStar
 			}
 			else
 			{
-				var uri = global::Android.Content.Intent.ParseUri("market://details?id=com.melrarel.games.coinmania", global::Android.Content.IntentUriType.None);
-				Game.Activity.StartActivity(uri);
+				var marketIntent = global::Android.Content.Intent.ParseUri("market://details?id=com.melrarel.games.coinmania", global::Android.Content.IntentUriType.None);
+				Game.Activity.StartActivity(marketIntent);
 			}
 		}
 
