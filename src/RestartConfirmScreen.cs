@@ -59,7 +59,7 @@ namespace MelraRel.PopStar
                 Height = 800,
             };
 
-            SpriteFont callText = contentManager.Load<SpriteFont>(PopStarGame.Current.Language == PopStarGame.Lan.ch ? "Fonts\\Huakang20" : "Fonts\\RockoUltraFLF20");
+            SpriteFont textFont = contentManager.Load<SpriteFont>(PopStarGame.Current.Language == PopStarGame.Lan.ch ? "Fonts\\Huakang20" : "Fonts\\RockoUltraFLF20");
             buttonLayer.AddChild(new Label
             {
                 Background = contentManager.Load<Texture2D>("Textures/PauseScreen/bg_start"),
@@ -69,7 +69,7 @@ namespace MelraRel.PopStar
             {
                 Alignment = AlignmentType.CenterX,
                 Position = new Vector2(105, 250),
-                Font = callText,
+                Font = textFont,
                 Color = Color.White,
                 Text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "你确定要重新开始一局" : "Do you want to start"
             });
@@ -77,7 +77,7 @@ namespace MelraRel.PopStar
             {
                 Alignment = AlignmentType.CenterX,
                 Position = new Vector2(105, 288),
-                Font = callText,
+                Font = textFont,
                 Color = Color.White,
                 Text = PopStarGame.Current.Language == PopStarGame.Lan.ch ? "新的游戏吗？" : "a new game?"
             });
