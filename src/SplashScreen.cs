@@ -134,28 +134,28 @@ namespace MelraRel.PopStar
                                 PopStarGame.Current.restore = false;
                                 MenuScreen to = new MenuScreen();
                                 Navigate(to);
-                                AchievementListScreen screen4 = new AchievementListScreen();
-                                to.Popup(screen4);
+                                AchievementListScreen achievementListScreen = new AchievementListScreen();
+                                to.Popup(achievementListScreen);
                                 PrintScreenHelper.Current.setText(PopStarGame.Current.variableBank.titleForShare);
-                                PrintScreenHelper.Current.popupScreen(screen4);
+                                PrintScreenHelper.Current.popupScreen(achievementListScreen);
                             }
                             else if ("StepScreen".Equals(PopStarGame.Current.variableBank.screenShare))
                             {
                                 GamePlayScreen gameScreen = new GamePlayScreen();
                                 Navigate(gameScreen, new NavigationParameter("isContinue", false));
-                                StepScreen screen5 = new StepScreen();
-                                gameScreen.Popup(screen5);
+                                StepScreen stepScreen = new StepScreen();
+                                gameScreen.Popup(stepScreen);
                                 PrintScreenHelper.Current.setText(PopStarGame.Current.variableBank.titleForShare);
-                                PrintScreenHelper.Current.popupScreen(screen5);
+                                PrintScreenHelper.Current.popupScreen(stepScreen);
                             }
                             else if ("GameoverScreen".Equals(PopStarGame.Current.variableBank.screenShare))
                             {
                                 GamePlayScreen gameScreen = new GamePlayScreen();
                                 Navigate(gameScreen, new NavigationParameter("isContinue", false));
-                                GameoverScreen screen6 = new GameoverScreen();
-                                gameScreen.Popup(screen6);
+                                GameoverScreen gameoverScreen = new GameoverScreen();
+                                gameScreen.Popup(gameoverScreen);
                                 PrintScreenHelper.Current.setText(PopStarGame.Current.variableBank.titleForShare);
-                                PrintScreenHelper.Current.popupScreen(screen6);
+                                PrintScreenHelper.Current.popupScreen(gameoverScreen);
                             }
                             else
                             {
