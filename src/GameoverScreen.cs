@@ -486,7 +486,6 @@ namespace MelraRel.PopStar
                         Regex regex = new Regex("^[a-z0-9A-Z\\s_\\-\\@\\#\\$\\%\\&\\.\\*]+$");
                         if (regex.IsMatch(message))
                         {
-                            var font = this.font;
                             while (font.MeasureString(message).X > 200)
                             {
                                 message = message.Remove(message.Length - 1);
