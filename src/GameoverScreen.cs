@@ -118,9 +118,9 @@ namespace MelraRel.PopStar
                         variableBank.highestScore = variableBank.score;
                         el = PopStarGame.Current.el;
                     }
-                    GameData gds = new GameData();
-                    gds.Score = variableBank.score;
-                    gds.Mode = PopStarGame.Current.GameModes[0];
+                    GameData scoreData = new GameData();
+                    scoreData.Score = variableBank.score;
+                    scoreData.Mode = PopStarGame.Current.GameModes[0];
                     string nickName = Leaderboard.Current.GetLatestNickname(variableBank.GameMode);
                     if (StateManager.Shared.Contains("Nickname"))
                     {
@@ -130,14 +130,14 @@ namespace MelraRel.PopStar
                     {
                         inputNickName = "Player1";
                     }
-                    gds.Nickname = inputNickName;
-                    Leaderboard.Current.Save(gds);
+                    scoreData.Nickname = inputNickName;
+                    Leaderboard.Current.Save(scoreData);
 
-                    GameData gds1 = new GameData();
-                    gds1.Score = variableBank.level;
-                    gds1.Mode = PopStarGame.Current.GameModes[1];
-                    gds1.Nickname = inputNickName;
-                    Leaderboard.Current.Save(gds1);
+                    GameData levelData = new GameData();
+                    levelData.Score = variableBank.level;
+                    levelData.Mode = PopStarGame.Current.GameModes[1];
+                    levelData.Nickname = inputNickName;
+                    Leaderboard.Current.Save(levelData);
                 }
                 catch { }
                 //              引导打开插屏
