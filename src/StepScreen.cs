@@ -878,99 +878,99 @@ namespace MelraRel.PopStar
             switch (s)
             {
                 case "step1":
-                    bool isFalse = !this.buttonLayer.GetChild<Label>("reached1").Visible;
-                    this.buttonLayer.GetChild<Label>("reached1l").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached1").Visible = isFalse;
+                    bool isVisible = !this.buttonLayer.GetChild<Label>("reached1").Visible;
+                    this.buttonLayer.GetChild<Label>("reached1l").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached1").Visible = isVisible;
                     break;
                 case "step10":
                     if (variableBank.maxLevel == 10)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached10").Visible;
-                    this.buttonLayer.GetChild<Label>("reached10").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached10l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached10").Visible;
+                    this.buttonLayer.GetChild<Label>("reached10").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached10l").Visible = isVisible;
                     break;
                 case "step20":
                     if (variableBank.maxLevel == 20)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached20").Visible;
-                    this.buttonLayer.GetChild<Label>("reached20").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached20l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached20").Visible;
+                    this.buttonLayer.GetChild<Label>("reached20").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached20l").Visible = isVisible;
                     break;
                 case "step30":
                     if (variableBank.maxLevel == 30)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached30").Visible;
-                    this.buttonLayer.GetChild<Label>("reached30").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached30l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached30").Visible;
+                    this.buttonLayer.GetChild<Label>("reached30").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached30l").Visible = isVisible;
                     break;
                 case "step40":
                     if (variableBank.maxLevel == 40)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached40").Visible;
-                    this.buttonLayer.GetChild<Label>("reached40").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached40l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached40").Visible;
+                    this.buttonLayer.GetChild<Label>("reached40").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached40l").Visible = isVisible;
                     break;
                 case "step50":
                     if (variableBank.maxLevel == 50)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached50").Visible;
-                    this.buttonLayer.GetChild<Label>("reached50").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached50l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached50").Visible;
+                    this.buttonLayer.GetChild<Label>("reached50").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached50l").Visible = isVisible;
                     break;
                 case "step60":
                     if (variableBank.maxLevel == 60)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached60").Visible;
-                    this.buttonLayer.GetChild<Label>("reached60").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached60l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached60").Visible;
+                    this.buttonLayer.GetChild<Label>("reached60").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached60l").Visible = isVisible;
                     break;
                 case "step70":
                     if (variableBank.maxLevel == 70)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached70").Visible;
-                    this.buttonLayer.GetChild<Label>("reached70").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached70l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached70").Visible;
+                    this.buttonLayer.GetChild<Label>("reached70").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached70l").Visible = isVisible;
                     break;
                 case "step80":
                     if (variableBank.maxLevel == 80)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached80").Visible;
-                    this.buttonLayer.GetChild<Label>("reached80").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached80l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached80").Visible;
+                    this.buttonLayer.GetChild<Label>("reached80").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached80l").Visible = isVisible;
                     break;
                 case "step90":
                     if (variableBank.maxLevel == 90)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached90").Visible;
-                    this.buttonLayer.GetChild<Label>("reached90").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached90l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached90").Visible;
+                    this.buttonLayer.GetChild<Label>("reached90").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached90l").Visible = isVisible;
                     break;
                 case "step100":
                     if (variableBank.maxLevel == 100)
                     {
                         break;
                     }
-                    isFalse = !this.buttonLayer.GetChild<Label>("reached100").Visible;
-                    this.buttonLayer.GetChild<Label>("reached100").Visible = isFalse;
-                    this.buttonLayer.GetChild<Label>("reached100l").Visible = isFalse;
+                    isVisible = !this.buttonLayer.GetChild<Label>("reached100").Visible;
+                    this.buttonLayer.GetChild<Label>("reached100").Visible = isVisible;
+                    this.buttonLayer.GetChild<Label>("reached100l").Visible = isVisible;
                     break;
             }
         }
