@@ -21,7 +21,7 @@ namespace MelraRel.PopStar
 				rotateAngle=0;
 				if(holdTime>nextWaitTime)
 				{
-					nextWaitTime=RandomFocatry.ARandomB(3000,6000);
+					nextWaitTime=RandomFactory.ARandomB(3000,6000);
 					holdTime=0;
 				}
 			}

@@ -348,7 +348,7 @@ namespace MelraRel.PopStar
             e.Cancel = true;
             if (roundyBoy.Position.Y == 200)
             {
-                int i = RandomFocatry.ARandomB(1, 4);
+                int i = RandomFactory.ARandomB(1, 4);
                 if (i == 1 || i == 2)
                     AudioManager.Current.PlaySoundEffect("roundy" + i);
                 else
@@ -360,7 +360,7 @@ namespace MelraRel.PopStar
             e.Cancel = true;
             if (roundyBoy.Position.Y == 200)
             {
-                int i = RandomFocatry.ARandomB(1, 3);
+                int i = RandomFactory.ARandomB(1, 3);
                 if (i == 1)
                     AudioManager.Current.PlaySoundEffect("rounie2");
                 else
@@ -560,9 +560,9 @@ namespace MelraRel.PopStar
             {
                 coinElapsedTime = 0;
                 int kind = 0;
-                if (RandomFocatry.random.Next(5) > 3)
+                if (RandomFactory.random.Next(5) > 3)
                     kind = 1;
-                CoinFallingWSprite cfone= new CoinFallingWSprite(new Vector2(RandomFocatry.ARandomB(-10, 490), RandomFocatry.ARandomB(-300, -50)), kind == 0 ? coinTexture : coinTextureFrame,kind);
+                CoinFallingWSprite cfone= new CoinFallingWSprite(new Vector2(RandomFactory.ARandomB(-10, 490), RandomFactory.ARandomB(-300, -50)), kind == 0 ? coinTexture : coinTextureFrame,kind);
                 
                 coinLayer.AddChild(cfone);
                 coinFallingList.Add(cfone);

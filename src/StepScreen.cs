@@ -868,7 +868,7 @@ namespace MelraRel.PopStar
         void roundy_Released(object sender, TouchEventArgs e)
         {
             e.Cancel = true;
-            AudioManager.Current.PlaySoundEffect(string.Format("jiao{0}", RandomFocatry.ARandomB(1, 4)));
+            AudioManager.Current.PlaySoundEffect(string.Format("jiao{0}", RandomFactory.ARandomB(1, 4)));
         }
 
         void l_Released(object sender, TouchEventArgs e)
@@ -1140,7 +1140,7 @@ namespace MelraRel.PopStar
                                 if (animeFrame % 2 == 0)
                                 {
                                     ParticleSystem par = new ParticleSystem(contentManager, 1, PopStarGame.Current.el.BulletEffectList[2], "explosions\\star_perfect" + (animeFrame % 2 == 0 ? "1" : "2"));
-                                    par.AddParticles(new Vector2(RandomFocatry.ARandomB(50f, 450f), RandomFocatry.ARandomB(300f, 500f)));
+                                    par.AddParticles(new Vector2(RandomFactory.ARandomB(50f, 450f), RandomFactory.ARandomB(300f, 500f)));
                                     Config.psList.Add(par);
                                 }
                             }
@@ -1182,7 +1182,7 @@ namespace MelraRel.PopStar
                                 if (animeFrame % 2 == 0)
                                 {
                                     ParticleSystem par = new ParticleSystem(contentManager, 1, PopStarGame.Current.el.BulletEffectList[2], "explosions\\star_perfect" + (animeFrame % 2 == 0 ? "1" : "2"));
-                                    par.AddParticles(new Vector2(RandomFocatry.ARandomB(50f, 450f), RandomFocatry.ARandomB(300f, 500f)));
+                                    par.AddParticles(new Vector2(RandomFactory.ARandomB(50f, 450f), RandomFactory.ARandomB(300f, 500f)));
                                     Config.psList.Add(par);
                                 }
                             }

@@ -46,7 +46,7 @@ namespace MelraRel.PopStar
                                     for (int a = 0; a < 10; a++)
                                     {
                                         ParticleSystem s = new ParticleSystem(contentManager, 1, el.BulletEffectList[2], "explosions\\yellow");
-                                        s.AddParticles(new Vector2(RandomFocatry.ARandomB(133f, 333f), RandomFocatry.ARandomB(271f, 351f)));
+                                        s.AddParticles(new Vector2(RandomFactory.ARandomB(133f, 333f), RandomFactory.ARandomB(271f, 351f)));
                                         Config.psList.Add(s);  //此处添加后可能会有执行顺序问题
                                     }
                                 }
@@ -111,8 +111,8 @@ namespace MelraRel.PopStar
                         if (variableBank.effectFrame > 2 && variableBank.effectFrame < 50 && variableBank.IsPlayEffect && variableBank.effectFrame % 2 == 0)
                         {
                             //new一个四脚星出来
-                            ParticleSystem s = new ParticleSystem(contentManager, 1, el.BulletEffectList[2], "explosions\\star_perfect" + (RandomFocatry.ARandomB(0, 2) == 0 ? "1" : "2"));
-                            s.AddParticles(new Vector2(RandomFocatry.ARandomB(133f, 333f), RandomFocatry.ARandomB(271f, 351f)));
+                            ParticleSystem s = new ParticleSystem(contentManager, 1, el.BulletEffectList[2], "explosions\\star_perfect" + (RandomFactory.ARandomB(0, 2) == 0 ? "1" : "2"));
+                            s.AddParticles(new Vector2(RandomFactory.ARandomB(133f, 333f), RandomFactory.ARandomB(271f, 351f)));
                             Config.psList.Add(s);  //此处添加后可能会有执行顺序问题
                         }
                         if (variableBank.effectFrame > 70)
@@ -185,7 +185,7 @@ namespace MelraRel.PopStar
                                     for (int i = 0; i < 10; i++)
                                     {
                                         ParticleSystem s = new ParticleSystem(contentManager, 1, el.BulletEffectList[2], "explosions\\star_perfect" + (i % 2 == 0 ? "1" : "2"));
-                                        s.AddParticles(new Vector2(RandomFocatry.ARandomB(133f, 333f), RandomFocatry.ARandomB(271f, 351f)));
+                                        s.AddParticles(new Vector2(RandomFactory.ARandomB(133f, 333f), RandomFactory.ARandomB(271f, 351f)));
                                         Config.psList.Add(s);  
                                     }
                                 }
@@ -275,7 +275,7 @@ namespace MelraRel.PopStar
                                 for (int i = 0; i < 10; i++)
                                 {
                                     ParticleSystem s = new ParticleSystem(contentManager, 1, el.BulletEffectList[2], "explosions\\star_perfect" + (i % 2 == 0 ? "1" : "2"));
-                                    s.AddParticles(new Vector2(RandomFocatry.ARandomB(133f, 333f), RandomFocatry.ARandomB(271f, 351f)));
+                                    s.AddParticles(new Vector2(RandomFactory.ARandomB(133f, 333f), RandomFactory.ARandomB(271f, 351f)));
                                     Config.psList.Add(s);
                                 }
                             }
@@ -354,14 +354,14 @@ namespace MelraRel.PopStar
                                 for (int i = 0; i < 10; i++)
                                 {
                                     ParticleSystem s = new ParticleSystem(contentManager, 1, el.BulletEffectList[2], "explosions\\starlz" + (i % 2 == 0 ? "1" : "2"));
-                                    s.AddParticles(new Vector2(RandomFocatry.ARandomB(133f, 333f), RandomFocatry.ARandomB(271f, 351f)));
+                                    s.AddParticles(new Vector2(RandomFactory.ARandomB(133f, 333f), RandomFactory.ARandomB(271f, 351f)));
                                     Config.psList.Add(s);
                                 }
                             }
                             AudioManager.Current.PlaySoundEffect("SepDisapp");
                             electricEffectSpe = new ElectricEffect[5];
                             for (int i = 0; i < 5; i++) {
-                                InitElectricEffectSpe(i, new Vector2(238 + RandomFocatry.ARandomB(-150, 50), 316 + RandomFocatry.ARandomB(-150, 50)), new Vector2(238 + RandomFocatry.ARandomB(-50, 150), 316 + RandomFocatry.ARandomB(-50, 150)));
+                                InitElectricEffectSpe(i, new Vector2(238 + RandomFactory.ARandomB(-150, 50), 316 + RandomFactory.ARandomB(-150, 50)), new Vector2(238 + RandomFactory.ARandomB(-50, 150), 316 + RandomFactory.ARandomB(-50, 150)));
                             }
                         }
                         if (variableBank.effectScale < 1)
@@ -419,12 +419,12 @@ namespace MelraRel.PopStar
 
                             if (variableBank.effectAlpha > 0.5f)
                             {
-                                coinFallingList.Add(new CoinFallingSprite(new Vector2(RandomFocatry.ARandomB(-10, 490), RandomFocatry.ARandomB(-300, -50)), coinTexture));
+                                coinFallingList.Add(new CoinFallingSprite(new Vector2(RandomFactory.ARandomB(-10, 490), RandomFactory.ARandomB(-300, -50)), coinTexture));
                             }
                         }
                         else {
                             isMyGodLight = !isMyGodLight;
-                            coinFallingList.Add(new CoinFallingSprite(new Vector2(RandomFocatry.ARandomB(-10, 490), RandomFocatry.ARandomB(-300, -50)), coinTexture));
+                            coinFallingList.Add(new CoinFallingSprite(new Vector2(RandomFactory.ARandomB(-10, 490), RandomFactory.ARandomB(-300, -50)), coinTexture));
                         }
                         //更新闪电
                         if (variableBank.effectFrame > 10 && electricEffectSpe != null)

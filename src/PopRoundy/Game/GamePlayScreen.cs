@@ -298,7 +298,7 @@ namespace MelraRel.PopStar
                     {
                         if (variableBank.IsWaSound)
                         {
-                            AudioManager.Current.PlaySoundEffect(string.Format("select{0}", RandomFocatry.random.Next(2)), false);
+                            AudioManager.Current.PlaySoundEffect(string.Format("select{0}", RandomFactory.random.Next(2)), false);
                         }
                         else
                         {

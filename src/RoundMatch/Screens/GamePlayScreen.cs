@@ -265,7 +265,7 @@ namespace MelraRel.PopStar
 
             for (int i = 0; i < maxCoins; i++)
             {
-                coinDisappearingList.Add(new CoinDisappearSprite(new Vector2(RandomFocatry.ARandomB(80, 500), RandomFocatry.ARandomB(-500, -1500)), 70 * i, coinTexture));
+                coinDisappearingList.Add(new CoinDisappearSprite(new Vector2(RandomFactory.ARandomB(80, 500), RandomFactory.ARandomB(-500, -1500)), 70 * i, coinTexture));
             }
         }
 
@@ -685,22 +685,22 @@ namespace MelraRel.PopStar
             if (variableBank.level > 49 && variableBank.level < 61 ||
                 variableBank.level > 99 && variableBank.level < 111)
             {
-                countBuff = RandomFocatry.ARandomB(2, 5);
+                countBuff = RandomFactory.ARandomB(2, 5);
             }
             else if (variableBank.level > 60 && variableBank.level < 71 ||
                 variableBank.level > 110 && variableBank.level < 121)
             {
-                countBuff = RandomFocatry.ARandomB(5, 8);
+                countBuff = RandomFactory.ARandomB(5, 8);
             }
             else if (variableBank.level > 70 && variableBank.level < 81 ||
                 variableBank.level > 120 && variableBank.level < 131)
             {
-                countBuff = RandomFocatry.ARandomB(7, 10);
+                countBuff = RandomFactory.ARandomB(7, 10);
             }
 
             for (var i = 0; i < countBuff; i++)
             {
-                var rb = backItems[RandomFocatry.ARandomB(0, backItems.Count)];
+                var rb = backItems[RandomFactory.ARandomB(0, backItems.Count)];
                 variableBank.newRoundyList.Add(rb);
                 backItems.Remove(rb);
             }

@@ -33,7 +33,7 @@ namespace MelraRel.PopStar
 				if(winkTimesFrameNow>winkTimesFrame)
 				{
 					isBeginWink=false;
-					waitTime=RandomFocatry.ARandomB(3000,10000);
+					waitTime=RandomFactory.ARandomB(3000,10000);
 					waitTimeNow=0;
 					this.IsFrameLoop=false;
 				}

@@ -71,7 +71,7 @@ namespace MelraRel.PopStar
                     float t = (float)(k - segment * Density) / Density;
                     Vector2 position = GetPoint(flow, segment, t, (float)k / count);
                     float scale = MathHelper.Lerp(flow.GetScale(segment), flow.GetScale(segment + 1), t);
-                    Texture2D texture = pointTextures[RandomFocatry.random.Next(pointTextures.Count)];
+                    Texture2D texture = pointTextures[RandomFactory.random.Next(pointTextures.Count)];
                     spriteBatch.Draw(texture, position, null, color, 0f, new Vector2(texture.Width / 2f, texture.Height / 2f), scale, SpriteEffects.None, 0f);
                 }
             }

@@ -71,8 +71,8 @@ namespace MelraRel.PopStar
             age += elapsedTime;
             foreach (Node node in nodes)
             {
-                float angle = RandomFocatry.ARandomB(0f, MathHelper.TwoPi);
-                float distance = RandomFocatry.ARandomB(0f, node.Range);
+                float angle = RandomFactory.ARandomB(0f, MathHelper.TwoPi);
+                float distance = RandomFactory.ARandomB(0f, node.Range);
                 node.Current = node.Position + new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * distance;
             }
         }

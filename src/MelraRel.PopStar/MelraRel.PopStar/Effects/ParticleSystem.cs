@@ -59,7 +59,7 @@ namespace MelraRel.PopStar
         /// </summary>
         public void AddParticles(Vector2 where, Color color)
         {
-            int count = RandomFocatry.ARandomB(settings.MinNumParticles, settings.MaxNumParticles + 1);
+            int count = RandomFactory.ARandomB(settings.MinNumParticles, settings.MaxNumParticles + 1);
             foreach (Particle p in particles)
             {
                 if (count == 0)
@@ -70,16 +70,16 @@ namespace MelraRel.PopStar
                 {
                     continue;
                 }
-                float angle = RandomFocatry.ARandomB(0f, MathHelper.TwoPi);
+                float angle = RandomFactory.ARandomB(0f, MathHelper.TwoPi);
                 Vector2 direction = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
                 p.Position = where;
-                p.Velocity = direction * RandomFocatry.ARandomB(settings.MinInitialSpeed, settings.MaxInitialSpeed);
-                p.Acceleration = direction * RandomFocatry.ARandomB(settings.MinAcceleration, settings.MaxAcceleration);
-                p.Lifetime = RandomFocatry.ARandomB(settings.MinLifetime, settings.MaxLifetime);
+                p.Velocity = direction * RandomFactory.ARandomB(settings.MinInitialSpeed, settings.MaxInitialSpeed);
+                p.Acceleration = direction * RandomFactory.ARandomB(settings.MinAcceleration, settings.MaxAcceleration);
+                p.Lifetime = RandomFactory.ARandomB(settings.MinLifetime, settings.MaxLifetime);
                 p.TimeSinceStart = 0;
-                p.Scale = RandomFocatry.ARandomB(settings.MinScale, settings.MaxScale);
-                p.Rotation = RandomFocatry.ARandomB(0f, MathHelper.TwoPi);
-                p.RotationSpeed = RandomFocatry.ARandomB(settings.MinRotationSpeed, settings.MaxRotationSpeed);
+                p.Scale = RandomFactory.ARandomB(settings.MinScale, settings.MaxScale);
+                p.Rotation = RandomFactory.ARandomB(0f, MathHelper.TwoPi);
+                p.RotationSpeed = RandomFactory.ARandomB(settings.MinRotationSpeed, settings.MaxRotationSpeed);
                 p.Color = color;
                 p.Active = true;
                 count--;

@@ -20,7 +20,7 @@ namespace MelraRel.PopStar
         {
             UseCoinSheet(texture);
             Position = position;
-            speed = RandomFocatry.ARandomB(100f, 300f);
+            speed = RandomFactory.ARandomB(100f, 300f);
         }
 
         /// <summary>

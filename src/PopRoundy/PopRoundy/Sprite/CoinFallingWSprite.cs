@@ -29,7 +29,7 @@ namespace MelraRel.PopStar
                 Origin = new Vector2(texture.Width / 2f, texture.Height / 2f);
             }
             Position = position;
-            speed = RandomFocatry.ARandomB(60f, 200f);
+            speed = RandomFactory.ARandomB(60f, 200f);
         }
 
         /// <summary>

@@ -464,7 +464,7 @@ namespace MelraRel.PopStar
 						if(variableBank.IsPlayEffect)
 						{
 							ParticleSystem ps = new ParticleSystem(contentManager, 1, el.BulletEffectList[2], "explosions\\star_perfect"+(variableBank.effectFrame%2==0?"1":"2"));
-							ps.AddParticles(new Vector2(RandomFocatry.ARandomB(300,380),RandomFocatry.ARandomB(10,50)));
+							ps.AddParticles(new Vector2(RandomFactory.ARandomB(300,380),RandomFactory.ARandomB(10,50)));
 							Config.psList.Add(ps);
 						}
 					}
@@ -479,7 +479,7 @@ namespace MelraRel.PopStar
 					if(variableBank.IsPlayEffect)
 					{
 						ParticleSystem ps = new ParticleSystem(contentManager, 1, el.BulletEffectList[2], "explosions\\star_perfect"+(variableBank.effectFrame%2==0?"1":"2"));
-						ps.AddParticles(new Vector2(RandomFocatry.ARandomB(300,380),RandomFocatry.ARandomB(10,50)));
+						ps.AddParticles(new Vector2(RandomFactory.ARandomB(300,380),RandomFactory.ARandomB(10,50)));
 						Config.psList.Add(ps);
 					}
 				}

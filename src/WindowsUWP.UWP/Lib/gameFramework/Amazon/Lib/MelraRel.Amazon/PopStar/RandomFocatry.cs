@@ -5,7 +5,7 @@ namespace MelraRel.PopStar
     /// <summary>
     /// 随机数工厂
     /// </summary>
-    public static class RandomFocatry
+    public static class RandomFactory
     {
         public static Random random = new Random();
 
