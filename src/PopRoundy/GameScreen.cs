@@ -117,8 +117,8 @@ namespace MelraRel.PopStar
             variableBank.tmpColumn = 10;
             this.isTargetScoreHandle = false;
 
-            fallControl = new TimeContrl();
-            fallControl.setContrlTime(0.1f);
+            fallControl = new TimeControl();
+            fallControl.setControlTime(0.1f);
 
             ButtonLayer = new Layer();
             ButtonLayer.Name = "ButtonLayer";

@@ -52,7 +52,7 @@ namespace MelraRel.PopStar
         private ContentManager contentManager; 		// 资源管理器
         private VariableBank variableBank;			// 各种游戏参数的管理器
 
-        private TimeContrl fallControl;							// 时间管理器，用于控制宝石的下落
+        private TimeControl fallControl;							// 时间管理器，用于控制宝石的下落
         private List<Texture2D> electricPointTextures = new List<Texture2D>();
         private TimeSpan LifeSpan = TimeSpan.FromSeconds(0.8);//动画播放时间
 

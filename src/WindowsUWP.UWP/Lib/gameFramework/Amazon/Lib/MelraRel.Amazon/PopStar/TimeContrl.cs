@@ -5,18 +5,18 @@ namespace MelraRel.PopStar
     /// <summary>
     /// 时间管理器: 每过一个间隔报告一次
     /// </summary>
-    public class TimeContrl
+    public class TimeControl
     {
-        float contrlTime;
+        float controlTime;
 
         float timeNow;
 
         /// <summary>
         /// 设置间隔 (秒)
         /// </summary>
-        public void setContrlTime(float seconds)
+        public void setControlTime(float seconds)
         {
-            contrlTime = seconds;
+            controlTime = seconds;
             timeNow = 0;
         }
 
@@ -26,9 +26,9 @@ namespace MelraRel.PopStar
         public bool Run(TimeSpan elapsedTime)
         {
             timeNow += (float)elapsedTime.TotalSeconds;
-            if (timeNow >= contrlTime)
+            if (timeNow >= controlTime)
             {
-                timeNow -= contrlTime;
+                timeNow -= controlTime;
                 return true;
             }
             return false;
