@@ -13,12 +13,12 @@ namespace MelraRel.PopStar
 
         SpriteEffects Effects { get; set; }
         
-        MoveReslut Run(TimeSpan elapsedTime);
+        MoveResult Run(TimeSpan elapsedTime);
     }
 
-    internal struct MoveReslut
+    internal struct MoveResult
     {
         public Vector2 Position;
-        public float Roation;
+        public float Rotation;
     }
 }

@@ -97,7 +97,7 @@ namespace MelraRel.PopStar
             }
             else
             {
-                MoveReslut mr = move.Run(elapsedTime);
+                MoveResult mr = move.Run(elapsedTime);
                 Position = move.IsComplete ? route[route.Count - 1] : mr.Position;
             }
         }

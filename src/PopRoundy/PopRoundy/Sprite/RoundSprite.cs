@@ -412,7 +412,7 @@ namespace MelraRel.PopStar
                 case RoundyState.UndoMove:
                     if (Move != null)
                     {
-                        MoveReslut result = Move.Run(elapsedTime);
+                        MoveResult result = Move.Run(elapsedTime);
                         Position = result.Position;
                         if (Move.IsComplete)
                         {

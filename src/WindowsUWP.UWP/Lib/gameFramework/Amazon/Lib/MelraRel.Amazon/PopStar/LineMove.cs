@@ -22,7 +22,7 @@ namespace MelraRel.PopStar
 
 		public List<float> Speeds = new List<float>();
 
-        MoveReslut mr;
+        MoveResult mr;
 
         /// <summary>
         /// 折线构造函数
@@ -67,11 +67,11 @@ namespace MelraRel.PopStar
 
 		public int step = 0;
 		public bool isStep2 =false;
-        public MoveReslut Run(TimeSpan elapsedTime)
+        public MoveResult Run(TimeSpan elapsedTime)
         {
             if (IsStatic || IsComplete) return mr;
 			t += (float)(elapsedTime.TotalSeconds * Speeds[step]); //需要播放新动画，偏移百分比
-            mr = new MoveReslut();
+            mr = new MoveResult();
 
             if (t > 1f)
             {
@@ -126,7 +126,7 @@ namespace MelraRel.PopStar
 
 		public List<float> Speeds = new List<float>();
 
-		MoveReslut mr;
+		MoveResult mr;
 
 		/// <summary>
 		/// 折线构造函数
@@ -171,11 +171,11 @@ namespace MelraRel.PopStar
 
 		public int step = 0;
 
-		public MoveReslut Run(TimeSpan elapsedTime)
+		public MoveResult Run(TimeSpan elapsedTime)
 		{
 			if (IsStatic || IsComplete) return mr;
 			t += elapsedTime.Milliseconds/1000f * Speeds[step]; //需要播放新动画，偏移百分比
-			mr = new MoveReslut();
+			mr = new MoveResult();
 
 			if (t > 1f)
 			{
