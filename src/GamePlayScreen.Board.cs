@@ -391,7 +391,7 @@ namespace MelraRel.PopStar
                                 int roundyIndex = getRealIndex(generateRow, i, roundyNum);
                                 sprite = generateRoundy(roundyIndex, roundyNum);
                             }
-                            else if (variableBank.level > 49 && variableBank.level < RETAIN_TIME_SINGLE)
+                            else if (variableBank.level > 49 && variableBank.level < 100)
                             {
 
                                 if (variableBank.newRoundyList.Count == 0)

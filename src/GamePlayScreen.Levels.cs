@@ -675,7 +675,7 @@ namespace MelraRel.PopStar
 
             var backItems = new List<int>();
 
-            for (var k = 0; k < RETAIN_TIME_SINGLE; k++)
+            for (var k = 0; k < 100; k++)
             {
                 backItems.Add(k);
             }
@@ -858,7 +858,7 @@ namespace MelraRel.PopStar
 
             variableBank.moveColumnCount = 0;
             variableBank.tmpColumn = 10;
-            variableBank.tmpCount = RETAIN_TIME_SINGLE;
+            variableBank.tmpCount = 100;
             findJewelsClick.Clear();
             findJewelsAutoDetech.Clear();
             variableBank.tonadoSoundStatus = false;
@@ -950,13 +950,13 @@ namespace MelraRel.PopStar
             {
                 levelScore = 20000 + (level - 9) * 4000;
             }
-            else if (level >= 61 && level <= RETAIN_TIME_SINGLE)
+            else if (level >= 61 && level <= 100)
             {
                 levelScore = 224000 + (level - 60) * 3000;
             }
             else if (level >= 101 && level <= 130)
             {
-                levelScore = 344000 + (level - RETAIN_TIME_SINGLE) * 2000;
+                levelScore = 344000 + (level - 100) * 2000;
             }
             else
             {

@@ -59,7 +59,7 @@ namespace MelraRel.PopStar
 					}
 					else if(variableBank.starFrame == 23)
 					{
-						if (!variableBank.achi_complete_100 && variableBank.state != GameState.Pause && variableBank.gameoverCount >= GamePlayScreen.RETAIN_TIME_SINGLE)
+						if (!variableBank.achi_complete_100 && variableBank.state != GameState.Pause && variableBank.gameoverCount >= 100)
 						{
 							variableBank.achi_complete_100 = true;
 							variableBank.achievementType = 25;
@@ -74,7 +74,7 @@ namespace MelraRel.PopStar
 					}
 					else if(variableBank.starFrame > 23)
 					{
-						variableBank.tmpCount = GamePlayScreen.RETAIN_TIME_SINGLE;
+						variableBank.tmpCount = 100;
 						variableBank.state = GameState.Playing;
 						if(variableBank.level == 50)
 						{
@@ -90,7 +90,7 @@ namespace MelraRel.PopStar
 								}, new AEScaleEffect(TimeSpan.FromSeconds(0.2), 1.0f));
 							}
 						}
-						else if(variableBank.level == GamePlayScreen.RETAIN_TIME_SINGLE)
+						else if(variableBank.level == 100)
 						{
 							if (!variableBank.achi_pass_stage_100 && variableBank.state != GameState.Pause)
 							{
@@ -484,7 +484,7 @@ namespace MelraRel.PopStar
 					}
 				}
 				logJewels();
-				if(!variableBank.IsHandledClear && variableBank.tmpCount < GamePlayScreen.RETAIN_TIME_SINGLE)
+				if(!variableBank.IsHandledClear && variableBank.tmpCount < 100)
 				{
 					bool ifChanged = false;
 					bool ifMoved = false;
@@ -610,7 +610,7 @@ namespace MelraRel.PopStar
 								{
 									variableBank.colorClear = 5 - colorList.Count;
 								}
-								else if(variableBank.level < GamePlayScreen.RETAIN_TIME_SINGLE){
+								else if(variableBank.level < 100){
 									variableBank.colorClear = 6 - colorList.Count;
 								}
 								else
@@ -1017,7 +1017,7 @@ namespace MelraRel.PopStar
 											}, new AEScaleEffect(TimeSpan.FromSeconds(0.2), 1.0f));
 										}
 									}
-									else if(variableBank.undoTimesAll == GamePlayScreen.RETAIN_TIME_SINGLE)
+									else if(variableBank.undoTimesAll == 100)
 									{
 										if (!variableBank.achi_undo_100 && variableBank.state != GameState.Pause)
 										{
@@ -1135,7 +1135,7 @@ namespace MelraRel.PopStar
 											}, new AEScaleEffect(TimeSpan.FromSeconds(0.2), 1.0f));
 										}
 									}
-									else if(variableBank.undoTimesSaveAll == GamePlayScreen.RETAIN_TIME_SINGLE)
+									else if(variableBank.undoTimesSaveAll == 100)
 									{
 										if (!variableBank.achi_saveme_100 && variableBank.state != GameState.Pause)
 										{
