@@ -161,7 +161,7 @@ namespace MelraRel.PopStar
                     findJewelsClickBk = new List<RoundySprite>();
                     int count = findJewelsCount;
                     float time = 30f;
-                    int num = 0;
+                    int disappearIndex = 0;
                     do
                     {
                         time += 100;
@@ -170,8 +170,8 @@ namespace MelraRel.PopStar
                         findJewelsClick.RemoveAt(index);
                         findJewelsClickBk.Add(rs);
                         count = findJewelsClick.Count;
-                        rs.setKeepTime(time, num, WaitNumber, 5 + num * 10, font35);
-                        num++;
+                        rs.setKeepTime(time, disappearIndex, WaitNumber, 5 + disappearIndex * 10, font35);
+                        disappearIndex++;
                     } while (count > 0);
                     findJewelsClick = findJewelsClickBk;
 
