@@ -377,7 +377,7 @@ namespace MelraRel.PopStar
         {
             Vector2 sourcePos = Position;
 
-            Vector2 endVec = new Vector2(endPos.Y * 48 + 24, TOP_SCREEN + endPos.X * 48 + 31);
+            Vector2 endVec = new Vector2(endPos.Y * Config.SIDE + 24, TOP_SCREEN + endPos.X * Config.SIDE + 31);
             Move = new LineMove(new Vector2[] { Position, endVec });
             Vector2 f1 = endVec - sourcePos;
             float time = f1.Length() / 16;

@@ -566,12 +566,12 @@ namespace MelraRel.PopStar
                             moveToLeftDistance = 0;
                             Col = endCol;
                             t = 0;
-                            base.Position = new Vector2(Col * Config.SIDE + Config.SIDE / 2 - moveToLeftDistance, TOP_SCREEN + Row * 48 + 31);
+                            base.Position = new Vector2(Col * Config.SIDE + Config.SIDE / 2 - moveToLeftDistance, TOP_SCREEN + Row * Config.SIDE + 31);
                             ChangeState(RoundyState.Normal);
                         }
                         else
                         {
-                            base.Position = new Vector2(Col * Config.SIDE + Config.SIDE / 2 - moveToLeftDistance, TOP_SCREEN + Row * 48 + 31);
+                            base.Position = new Vector2(Col * Config.SIDE + Config.SIDE / 2 - moveToLeftDistance, TOP_SCREEN + Row * Config.SIDE + 31);
                         }
                     }
                     break;
@@ -773,7 +773,7 @@ namespace MelraRel.PopStar
         {
             Vector2 sourcePos = Position;
 
-            Vector2 endVec = new Vector2(endPos.Y * 48 + 24, TOP_SCREEN + endPos.X * 48 + 31);
+            Vector2 endVec = new Vector2(endPos.Y * Config.SIDE + 24, TOP_SCREEN + endPos.X * Config.SIDE + 31);
             Move = new LineMove(new Vector2[] { Position, endVec });
             Vector2 f1 = endVec - sourcePos;
             float time = f1.Length() / 16;
