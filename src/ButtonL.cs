@@ -29,7 +29,7 @@ namespace MelraRel.PopStar
 			{
 				for(int i=0;i<Config.Vector2l.Count;i++)
 				{
-					Vector2 curValue=Maths.AAA(i,Config.Vector2l.Count-1,holdTime/2000f)*Config.Vector2g[i];
+					Vector2 curValue=Maths.Bernstein(i,Config.Vector2l.Count-1,holdTime/2000f)*Config.Vector2g[i];
 					rotateAngle+=(curValue.Y/30f);
 				}
 			}

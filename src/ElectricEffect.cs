@@ -90,7 +90,7 @@ namespace MelraRel.PopStar
                     Vector2 point = Vector2.Zero;
                     for (int i = 0; i < n; i++)
                     {
-                        point += Maths.AAA(i, n - 1, whole) * flow.GetPosition(i);
+                        point += Maths.Bernstein(i, n - 1, whole) * flow.GetPosition(i);
                     }
                     return point;
                 case ElectricEffectType.CatmullRom:

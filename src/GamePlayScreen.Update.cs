@@ -1057,7 +1057,7 @@ namespace MelraRel.PopStar
 						CancelButton.Position = new Vector2(113, 370);
 						for(var i = 0; i < Config.Vector2s.Count; i++){
 
-							Vector2 pos = Maths.AAA(i, Config.Vector2s.Count - 1, variableBank.holdTime / 500) * Config.Vector2s[i];
+							Vector2 pos = Maths.Bernstein(i, Config.Vector2s.Count - 1, variableBank.holdTime / 500) * Config.Vector2s[i];
 							UndoLayer.Position += pos;
 							OkButton.Position += pos;
 							CancelButton.Position += pos;
@@ -1178,7 +1178,7 @@ namespace MelraRel.PopStar
 						SkipButton.Position = new Vector2(317, 196);
 						for(var i = 0; i < Config.Vector2s.Count; i++){
 							
-							Vector2 pos = Maths.AAA(i, Config.Vector2s.Count - 1, variableBank.holdTime / 500) * Config.Vector2s[i];
+							Vector2 pos = Maths.Bernstein(i, Config.Vector2s.Count - 1, variableBank.holdTime / 500) * Config.Vector2s[i];
 							SaveMeLayer.Position += pos;
 							SaveMeButton.Position += pos;
 							SkipButton.Position += pos;

@@ -392,7 +392,7 @@ namespace MelraRel.PopStar
                     for (int i = 0; i < Config.Vector2s.Count; i++)
                     {
                         float time = holdTime / 500;
-                        Vector2 offset = (Maths.AAA(i, Config.Vector2s.Count - 1, time) * Config.Vector2s[i]);
+                        Vector2 offset = (Maths.Bernstein(i, Config.Vector2s.Count - 1, time) * Config.Vector2s[i]);
                         GameOverLayer.Position += offset;
                     }
                 }

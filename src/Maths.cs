@@ -34,9 +34,9 @@ namespace MelraRel.PopStar
         /// <param name="m"></param>
         /// <param name="t"></param>
         /// <returns></returns>
-        public static float AAA(int n, int m, float t)
+        public static float Bernstein(int n, int m, float t)
         {
-            return (float)(BBB(n, m) * Math.Pow(t, n) * Math.Pow(1f - t, m - n));
+            return (float)(Binomial(n, m) * Math.Pow(t, n) * Math.Pow(1f - t, m - n));
         }
         /// <summary>
         /// 二项式函数
@@ -44,7 +44,7 @@ namespace MelraRel.PopStar
         /// <param name="n"></param>
         /// <param name="m"></param>
         /// <returns></returns>
-        static int BBB(int n, int m)
+        static int Binomial(int n, int m)
         {
             int i = 1, j = 1;
             for (int k = 0; k < n; k++)
@@ -54,7 +54,7 @@ namespace MelraRel.PopStar
             }
             return i / j;
         }
-        public static float CCC(Vector2 last, Vector2 now)
+        public static float RotationBetween(Vector2 last, Vector2 now)
         {
             float rotation;
             if (now.X == last.X)
@@ -74,7 +74,7 @@ namespace MelraRel.PopStar
             return rotation;
         }
 
-        public static bool DDD(Vector2 center, float radius, Vector2 point)
+        public static bool InCircle(Vector2 center, float radius, Vector2 point)
         {
             if (Vector2.Distance(center, point) < radius)
                 return true;

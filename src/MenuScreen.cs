@@ -615,7 +615,7 @@ namespace MelraRel.PopStar
                             popRoundy.Position = new Vector2(83,AAA_HOLD_Y);
                             for(int i = 0;i < Config.Vector2s.Count;i ++)
                             {
-                                popRoundy.Position += Maths.AAA(i, Config.Vector2s.Count - 1, holdTime / AAA_DANCE_KEEP_TIME) * Config.Vector2s[i];
+                                popRoundy.Position += Maths.Bernstein(i, Config.Vector2s.Count - 1, holdTime / AAA_DANCE_KEEP_TIME) * Config.Vector2s[i];
                             }
                         }
                         else

@@ -165,7 +165,7 @@ namespace MelraRel.PopStar
             NewLevelLayer.Position = new Vector2(93f, 211f);
             for (int i = 0; i < Config.Vector2s.Count; i++)
             {
-              NewLevelLayer.Position += Maths.AAA(i, Config.Vector2s.Count - 1,variableBank.holdTime/500)*Config.Vector2s[i];
+              NewLevelLayer.Position += Maths.Bernstein(i, Config.Vector2s.Count - 1,variableBank.holdTime/500)*Config.Vector2s[i];
             }
           }
 

@@ -332,7 +332,7 @@ namespace MelraRel.PopStar
 					buttonLayer.Position = Vector2.Zero;
 					for(Int32 i = 0; i < Config.Vector2s.Count; i++)
 						buttonLayer.Position
-							+= Maths.AAA(i, Config.Vector2s.Count-1, holdTime/500)*Config.Vector2s[i];
+							+= Maths.Bernstein(i, Config.Vector2s.Count-1, holdTime/500)*Config.Vector2s[i];
 				}
 				
 			}

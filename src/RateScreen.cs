@@ -188,7 +188,7 @@ namespace MelraRel.PopStar
                     buttonLayer.Position = Vector2.Zero;
                     for (int i = 0; i < Config.Vector2s.Count; i++)
                     {
-                        buttonLayer.Position += Maths.AAA(i, Config.Vector2s.Count - 1, holdTime / 500) * Config.Vector2s[i];
+                        buttonLayer.Position += Maths.Bernstein(i, Config.Vector2s.Count - 1, holdTime / 500) * Config.Vector2s[i];
                     }
                 }
             }

@@ -413,7 +413,7 @@ namespace MelraRel.PopStar {
 					SkipButton.Position = new Vector2(317, 196);
 					//第一期效果
 					for (int i = 0; i < Config.Vector2s.Count; i++) {
-						Vector2 v = Maths.AAA(i, Config.Vector2s.Count - 1, variableBank.holdTime / 500) * Config.Vector2s[i];
+						Vector2 v = Maths.Bernstein(i, Config.Vector2s.Count - 1, variableBank.holdTime / 500) * Config.Vector2s[i];
 						SaveMeLayer.Position += v;
 						SaveMeButton.Position += v;
 						SkipButton.Position += v;

@@ -332,7 +332,7 @@ namespace MelraRel.PopStar
 
                     for (int i = 0; i < Config.Vector2s.Count; i++)
                     {
-                        var shake = Maths.AAA(i, Config.Vector2s.Count - 1, variableBank.holdTime / 500f) * Config.Vector2s[i];
+                        var shake = Maths.Bernstein(i, Config.Vector2s.Count - 1, variableBank.holdTime / 500f) * Config.Vector2s[i];
                         UndoLayer.Position += shake;
                         OkButton.Position += shake;
                         CancelButton.Position += shake;
