@@ -94,7 +94,7 @@ namespace MelraRel.PopStar
                     else
                     {
                         t = 1f;
-						OKKKK = true;
+						isPausedAtPoint = true;
                         
                     }
                 }
@@ -103,7 +103,7 @@ namespace MelraRel.PopStar
 
             return mr;
         }
-		public bool OKKKK = false;
+		public bool isPausedAtPoint = false;
 		float changeStepTime = 0f;
         public void Dispose()
         {
