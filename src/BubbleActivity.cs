@@ -17,7 +17,7 @@ namespace MelraRel.PopStar
         public bool isPaused { get; private set; }
 
         /// <summary>The interstitial advert has been shown since the launch.</summary>
-        public bool isIsAdShowd { get; set; }
+        public bool isIsAdShown { get; set; }
 
         /// <summary>The Market billing service supports in-app purchases.</summary>
         public bool inAppsSupported { get; private set; }

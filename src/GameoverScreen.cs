@@ -141,7 +141,7 @@ namespace MelraRel.PopStar
                 }
                 catch { }
                 //              引导打开插屏
-                if (!(Microsoft.Xna.Framework.Game.Activity as BubbleActivity).isIsAdShowd)
+                if (!(Microsoft.Xna.Framework.Game.Activity as BubbleActivity).isIsAdShown)
                 {
                     if (!AdmobHelper.IsAdIsReady())
                     {
@@ -152,7 +152,7 @@ namespace MelraRel.PopStar
                     {
                         if (AdmobHelper.IsAdIsReady())
                         {
-                            (Microsoft.Xna.Framework.Game.Activity as BubbleActivity).isIsAdShowd = true;
+                            (Microsoft.Xna.Framework.Game.Activity as BubbleActivity).isIsAdShown = true;
                             AdmobHelper.showIsAd();
                         }
                         else
