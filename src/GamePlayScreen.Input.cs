@@ -728,7 +728,7 @@ namespace MelraRel.PopStar
                             {
                                 if (e is IInputable)
                                 {
-                                    (e as IInputable).CheckInput(p, InputType.Pressed, (int)tl.Id, out isHandled);
+                                    (e as IInputable).CheckInput(p, InputType.Pressed, tl.Id, out isHandled);
                                 }
                             }
                             break;
@@ -737,7 +737,7 @@ namespace MelraRel.PopStar
                             {
                                 if (e is IInputable)
                                 {
-                                    (e as IInputable).CheckInput(p, InputType.Released, (int)tl.Id, out isHandled);
+                                    (e as IInputable).CheckInput(p, InputType.Released, tl.Id, out isHandled);
                                 }
                             }
                             break;

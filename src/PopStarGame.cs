@@ -341,7 +341,7 @@ namespace MelraRel.PopStar
 
             if (StateManager.Shared.Get<VariableBank>("variableBank") != null)
             {
-                variableBank = (VariableBank)StateManager.Shared.Get<VariableBank>("variableBank");
+                variableBank = StateManager.Shared.Get<VariableBank>("variableBank");
             }
             AudioManager.Current.IsPlaySounds = variableBank.IsPlaySounds;
             // 检查当前是否有音乐在播放，例如来自QQ音乐的应用

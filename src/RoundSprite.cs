@@ -490,7 +490,7 @@ namespace MelraRel.PopStar
                 case RoundyState.Fall:
                     {
                         // 将ms转成s
-                        t += ((float)elapsedTime.Milliseconds) * 0.001f;
+                        t += elapsedTime.Milliseconds * 0.001f;
                         if (startSpeed == 0)
                         {
                             fallDistance = Config.G800 * t * t / 2;
@@ -524,7 +524,7 @@ namespace MelraRel.PopStar
                     break;
                 case RoundyState.FallStart:
                     {
-                        t += ((float)elapsedTime.Milliseconds) * 0.001f;
+                        t += elapsedTime.Milliseconds * 0.001f;
                         if (startSpeed == 0)
                         {
                             fallDistance = Config.G * t * t / 2;
