@@ -753,7 +753,7 @@ namespace MelraRel.PopStar
                         new HttpParam("appId", "YOUR_APP_ID"),
                         new HttpParam("tags", string.Format("{0};{1};{2};{3}", variableBank.roundyRemain, variableBank.colorClear, variableBank.bigWin, variableBank.bombTimes)),
                         new HttpParam("data", str),
-                        new HttpParam("solution", step.ToString())
+                        new HttpParam("solution", step)
                     };
 
                     GameServiceRequest.Send(new Task(),
