@@ -105,7 +105,7 @@ namespace MelraRel.PopStar
 
             maskBg = new Color(0, 0, 0, 200).ToTexture2D((this.Context as AEGame).GraphicsDevice, 480, 800);
 
-            jewelsCheck = new bool[10, 10];
+            jewelsCheck = new bool[ROW, COLUMN];
             lightSprite = new MarkSprite[2, 10];
             coinFallingList = new List<CoinFallingSprite>();
             coinDisappearingList = new List<CoinDisappearSprite>();

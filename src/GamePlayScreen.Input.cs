@@ -568,7 +568,7 @@ namespace MelraRel.PopStar
         public void setUndoParam(int coinCost,int coinStep)
         {
             int stp = variableBank.steps - 1;
-            jewels_ = new RoundySprite[10, 10];
+            jewels_ = new RoundySprite[ROW, COLUMN];
             for (int i = 0; i < 10; i++)
             {
                 for (int j = 0; j < 10; j++)

@@ -792,11 +792,11 @@ namespace MelraRel.PopStar
             Config.bompCoinList = new List<BompCoinSprite>();
             Config.psList = new List<ParticleSystem>();
             csList = new List<CoinSprite>();
-            jewels_ = new RoundySprite[10, 10];
+            jewels_ = new RoundySprite[ROW, COLUMN];
 
             if (!variableBank.IsSaveMeHandled)
             {
-                jewels_bk = new RoundySprite[10, 10];
+                jewels_bk = new RoundySprite[ROW, COLUMN];
             }
         }
 

@@ -13,7 +13,7 @@ namespace MelraRel.PopStar
                 StateManager.Shared.Set<bool>("IsAllJewelsNull",false);
                 return;
             }
-            jewels_bk = new RoundySprite[10, 10];
+            jewels_bk = new RoundySprite[ROW, COLUMN];
             index = 0;
             variableBank.tmpCount = 0;
             for (int i = 0; i < 10; i++)
