@@ -104,8 +104,8 @@ namespace MelraRel.PopStar
                     {
                         if (variableBank.effectKeepTime > 600 && variableBank.isNeddTonado)
                         {
-                            spriteBatch.Draw(hdScroll, Config.ROTATE_CENTER, null, Color.White, variableBank.rotateAngle, hdRotateOrgin, variableBank.effectScale, SpriteEffects.None, 0f);
-                            spriteBatch.Draw(hdScale, Config.ROTATE_CENTER, null, Color.White, variableBank.rotateAngle / 2, hdRotateOrgin, variableBank.effectScale2, SpriteEffects.None, 0f);
+                            spriteBatch.Draw(hdScroll, Config.ROTATE_CENTER, null, Color.White, variableBank.rotateAngle, hdRotateOrigin, variableBank.effectScale, SpriteEffects.None, 0f);
+                            spriteBatch.Draw(hdScale, Config.ROTATE_CENTER, null, Color.White, variableBank.rotateAngle / 2, hdRotateOrigin, variableBank.effectScale2, SpriteEffects.None, 0f);
                         }
                         if (variableBank.bonusWillMinus > 0 || (variableBank.bonus == Config.MAX_BONUS && variableBank.effectKeepTime > 600))
                         {
@@ -129,10 +129,10 @@ namespace MelraRel.PopStar
                     if (isTargetScoreHandle)
                     {
 
-                        spriteBatch.Draw(starSmall, new Vector2(200, 35), null, Color.White, 0, starSmallOrgin, variableBank.scale1, SpriteEffects.None, 0);
-                        spriteBatch.Draw(starSmall, new Vector2(150, 23), null, Color.White, 0f, starSmallOrgin, variableBank.scale2, SpriteEffects.None, 0);
-                        spriteBatch.Draw(starSmall, new Vector2(321, 30), null, Color.White, 0f, starSmallOrgin, variableBank.scale3, SpriteEffects.None, 0);
-                        spriteBatch.Draw(starBig, new Vector2(250, 47), null, Color.White, 0f, starBigOrgin, variableBank.scale4, SpriteEffects.None, 0);
+                        spriteBatch.Draw(starSmall, new Vector2(200, 35), null, Color.White, 0, starSmallOrigin, variableBank.scale1, SpriteEffects.None, 0);
+                        spriteBatch.Draw(starSmall, new Vector2(150, 23), null, Color.White, 0f, starSmallOrigin, variableBank.scale2, SpriteEffects.None, 0);
+                        spriteBatch.Draw(starSmall, new Vector2(321, 30), null, Color.White, 0f, starSmallOrigin, variableBank.scale3, SpriteEffects.None, 0);
+                        spriteBatch.Draw(starBig, new Vector2(250, 47), null, Color.White, 0f, starBigOrigin, variableBank.scale4, SpriteEffects.None, 0);
                     }
                     foreach (ScoreSprite sprite in Config.scoreSpriteList)
                     {
@@ -165,7 +165,7 @@ namespace MelraRel.PopStar
                             if (variableBank.effectKeepTimeNow > variableBank.effectKeepTime + 200 + RETAIN_TIME_SINGLE)
                             {
                                 spriteBatch.Begin();
-                                spriteBatch.Draw(excllent, new Vector2(235, 316), null, Color.White, 0, perfectOrgin, variableBank.effectScale, SpriteEffects.None, 0f);
+                                spriteBatch.Draw(excllent, new Vector2(235, 316), null, Color.White, 0, perfectOrigin, variableBank.effectScale, SpriteEffects.None, 0f);
                                 if (variableBank.effectScale == 1)
                                 {
                                     int index = variableBank.showingLightIndex > 9 ? 9 : variableBank.showingLightIndex;
@@ -208,7 +208,7 @@ namespace MelraRel.PopStar
                                     variableBank.showingLightIndex++;
 
                                 }
-                                spriteBatch.Draw(excllentLight, new Vector2(235, 316), null, Color.White, 0, perfectOrgin, variableBank.effectScale, SpriteEffects.None, 0f);
+                                spriteBatch.Draw(excllentLight, new Vector2(235, 316), null, Color.White, 0, perfectOrigin, variableBank.effectScale, SpriteEffects.None, 0f);
                                 spriteBatch.End();
                             }
                             break;
@@ -218,9 +218,9 @@ namespace MelraRel.PopStar
                                 spriteBatch.Begin();
                                 if (variableBank.effectScale == 1)
                                 {
-                                    spriteBatch.Draw(rotate, new Vector2(240, 292), null, Color.White * variableBank.effectAlpha, variableBank.rotateAngle, rotateOrgin, 1, SpriteEffects.None, 0f);
+                                    spriteBatch.Draw(rotate, new Vector2(240, 292), null, Color.White * variableBank.effectAlpha, variableBank.rotateAngle, rotateOrigin, 1, SpriteEffects.None, 0f);
                                 }
-                                spriteBatch.Draw(isLight ? perfectLight : perfect, new Vector2(235, 316), null, Color.White * variableBank.effectAlpha, 0, perfectOrgin, variableBank.effectScale, SpriteEffects.None, 0f);
+                                spriteBatch.Draw(isLight ? perfectLight : perfect, new Vector2(235, 316), null, Color.White * variableBank.effectAlpha, 0, perfectOrigin, variableBank.effectScale, SpriteEffects.None, 0f);
                                 spriteBatch.End();
                             }
                             break;
@@ -279,7 +279,7 @@ namespace MelraRel.PopStar
                                 }
                                 
 
-                                spriteBatch.Draw(ohmygod, new Vector2(238, 316), null, Color.White * variableBank.effectAlpha, 0, ohmygodOrgin, variableBank.effectScale, SpriteEffects.None, 0f);
+                                spriteBatch.Draw(ohmygod, new Vector2(238, 316), null, Color.White * variableBank.effectAlpha, 0, ohmygodOrigin, variableBank.effectScale, SpriteEffects.None, 0f);
                                 spriteBatch.End();
 
                                 if (variableBank.effectFrame > 10)

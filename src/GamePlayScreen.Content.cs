@@ -65,8 +65,8 @@ namespace MelraRel.PopStar
             this.starBig = this.Get<Texture2D>("Game", "star1");
             this.starSmall = this.Get<Texture2D>("Game", "star2");
 
-            this.starBigOrgin = new Vector2((this.starBig.Width / 2), this.starBig.Height / 2);
-            this.starSmallOrgin = new Vector2((this.starSmall.Width / 2), this.starSmall.Height / 2);
+            this.starBigOrigin = new Vector2((this.starBig.Width / 2), this.starBig.Height / 2);
+            this.starSmallOrigin = new Vector2((this.starSmall.Width / 2), this.starSmall.Height / 2);
 
             this.nice = this.Get<Texture2D>("Game", "nice");
             this.niceLight = this.Get<Texture2D>("Game", "nice_light");
@@ -75,12 +75,12 @@ namespace MelraRel.PopStar
             this.perfect = this.Get<Texture2D>("Game", "perfect1");
             this.perfectLight = this.Get<Texture2D>("Game", "perfect2");
             this.lightMask = this.Get<Texture2D>("Game", "mask_squar");
-            this.perfectOrgin = new Vector2((this.perfect.Width / 2), this.perfect.Height / 2);
+            this.perfectOrigin = new Vector2((this.perfect.Width / 2), this.perfect.Height / 2);
 
             lightBg = Color.White.ToTexture2D((this.Context as AEGame).GraphicsDevice, 480, 800);
 
             this.ohmygod = this.Get<Texture2D>("Game", "ohmygod");
-            this.ohmygodOrgin = new Vector2((this.ohmygod.Width / 2), this.ohmygod.Height / 2);
+            this.ohmygodOrigin = new Vector2((this.ohmygod.Width / 2), this.ohmygod.Height / 2);
 
             this.rondyElectricity = this.Get<Texture2D>("Game", "rondy_electricity");
             this.rondyElectricity2 = this.Get<Texture2D>("Game", "rondy_electricity2");
@@ -95,13 +95,13 @@ namespace MelraRel.PopStar
             this.excllentLight = this.Get<Texture2D>("Game", "excllent2");
 
             this.rotate = this.Get<Texture2D>("Game", "rotate");
-            this.rotateOrgin = new Vector2((this.rotate.Width / 2), this.rotate.Height / 2);
+            this.rotateOrigin = new Vector2((this.rotate.Width / 2), this.rotate.Height / 2);
 
             this.hdScale = this.Get<Texture2D>("Game", "hd_scale");
             this.hdScroll = this.Get<Texture2D>("Game", "hd_scroll");
             this.undo = this.Get<Texture2D>("Game", "btn_undo");
             this.undoOff = this.Get<Texture2D>("Game", "btn_undo_off");
-            this.hdRotateOrgin = new Vector2((this.hdScroll.Width / 2), this.hdScroll.Height / 2);
+            this.hdRotateOrigin = new Vector2((this.hdScroll.Width / 2), this.hdScroll.Height / 2);
 
             maskBg = new Color(0, 0, 0, 200).ToTexture2D((this.Context as AEGame).GraphicsDevice, 480, 800);
 

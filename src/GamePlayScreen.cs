@@ -154,15 +154,15 @@ namespace MelraRel.PopStar
 
         private Vector2 levelClearPos;
 
-        private Vector2 starBigOrgin;
-        private Vector2 starSmallOrgin;
+        private Vector2 starBigOrigin;
+        private Vector2 starSmallOrigin;
         private Vector2 niceOrigin;
-        private Vector2 perfectOrgin;
-        private Vector2 rotateOrgin;
-        private Vector2 ohmygodOrgin;
+        private Vector2 perfectOrigin;
+        private Vector2 rotateOrigin;
+        private Vector2 ohmygodOrigin;
         private Vector2 impossibleOrigin;
         private Vector2 levelClearMarkOrigin;
-        private Vector2 hdRotateOrgin;
+        private Vector2 hdRotateOrigin;
 
         private List<CoinFallingSprite> coinFallingList;
         private List<CoinDisappearSprite> coinDisappearingList;
