@@ -534,12 +534,12 @@ namespace MelraRel.PopStar
             }
             return sprite;
         }
-        private int getIndex(int roundyNum, int preIndex, float diappearRate)
+        private int getIndex(int roundyNum, int preIndex, float disappearRate)
         {
             int roundyIndex = MelraRel.Android.GameFramework.RandomManager.Current.Next(roundyNum);
             if (preIndex == roundyIndex)
             {
-                if (MelraRel.Android.GameFramework.RandomManager.Current.NextDouble() > diappearRate)
+                if (MelraRel.Android.GameFramework.RandomManager.Current.NextDouble() > disappearRate)
                 {
                     int ri = MelraRel.Android.GameFramework.RandomManager.Current.Next(roundyNum - 1);
                     if (ri < preIndex)
@@ -556,12 +556,12 @@ namespace MelraRel.PopStar
             return roundyIndex;
         }
 
-        private int getIndexByRegion(float diappearRateV, float diappearRateH, int roundyNum, int preIndexV1, int preIndexH1)
+        private int getIndexByRegion(float disappearRateV, float disappearRateH, int roundyNum, int preIndexV1, int preIndexH1)
         {
             int roundyIndex = -1;
 
-            float gvRate = diappearRateV / (diappearRateV + diappearRateH + roundyNum - 2);
-            float ghRate = diappearRateH / (diappearRateV + diappearRateH + roundyNum - 2);
+            float gvRate = disappearRateV / (disappearRateV + disappearRateH + roundyNum - 2);
+            float ghRate = disappearRateH / (disappearRateV + disappearRateH + roundyNum - 2);
            
             double d = MelraRel.Android.GameFramework.RandomManager.Current.NextDouble();
             List<int> l = new List<int>();
@@ -759,10 +759,10 @@ namespace MelraRel.PopStar
                         }
                         else
                         {
-                            findJewelsAutoDetech.Clear();
-                            findJewelsAutoDetech.Add(sprite);
+                            findJewelsAutoDetect.Clear();
+                            findJewelsAutoDetect.Add(sprite);
                             FindCanDecJewels(sprite, -1, true);
-                            if (findJewelsAutoDetech.Count > 1)
+                            if (findJewelsAutoDetect.Count > 1)
                             {
                                 return true;
                             }

@@ -24,7 +24,7 @@ namespace MelraRel.PopStar
 {
 	public partial class GamePlayScreen : GameScreen
 	{
-        private void FindCanDecJewels(RoundySprite jew, int fromI, bool isAutoDetech)
+        private void FindCanDecJewels(RoundySprite jew, int fromI, bool isAutoDetect)
         {
             if (jewelsCheck[jew.Row, jew.Col])
             {
@@ -38,203 +38,203 @@ namespace MelraRel.PopStar
                 case 0:
                     if (jew.Row < 9)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetect);
                         }
                     }
                     if (jew.Col < 9)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetect);
                         }
                     }
                     if (jew.Col > 0)
                     {
-                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetech);
+                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetect);
                     }
 
                     break;
                 case 1:
                     if (jew.Row > 0)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetect);
                         }
                     }
                     if (jew.Col < 9)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetect);
                         }
                     }
                     if (jew.Col > 0)
                     {
-                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetech);
+                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetect);
                     }
 
                     break;
                 case 2:
                     if (jew.Row < 9)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetect);
                         }
                     }
                     if (jew.Row > 0)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetect);
                         }
                     }
                     if (jew.Col < 9)
                     {
-                        checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetech);
+                        checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetect);
                     }
 
                     break;
                 case 3:
                     if (jew.Row < 9)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetect);
                         }
                     }
                     if (jew.Row > 0)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetect);
                         }
                     }
                     if (jew.Col > 0)
                     {
-                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetech);
+                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetect);
                     }
 
                     break;
                 default:
                     if (jew.Row < 9)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row + 1, jew.Col], jew.jewName, 0, isAutoDetect);
                         }
                     }
                     if (jew.Row > 0)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row - 1, jew.Col], jew.jewName, 1, isAutoDetect);
                         }
                     }
                     if (jew.Col < 9)
                     {
-                        if (isAutoDetech)
+                        if (isAutoDetect)
                         {
-                            if (checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetech))
+                            if (checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetect))
                             {
                                 return;
                             }
                         }
                         else
                         {
-                            checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetech);
+                            checkThisJewels(jewels_[jew.Row, jew.Col + 1], jew.jewName, 2, isAutoDetect);
                         }
                     }
                     if (jew.Col > 0)
                     {
-                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetech);
+                        checkThisJewels(jewels_[jew.Row, jew.Col - 1], jew.jewName, 3, isAutoDetect);
                     }
                     break;
             }
 
         }
 
-        private bool checkThisJewels(RoundySprite jew, string jewName, int fromI, bool isAutoDetech)
+        private bool checkThisJewels(RoundySprite jew, string jewName, int fromI, bool isAutoDetect)
         {
             bool canDec = false;
             if (jew != null && !jew.isDispearing && jew.jewName.Equals(jewName))
             {
-                if (isAutoDetech)
+                if (isAutoDetect)
                 {
-                    findJewelsAutoDetech.Add(jew);
+                    findJewelsAutoDetect.Add(jew);
                     canDec = true;
                 }
                 else
@@ -246,7 +246,7 @@ namespace MelraRel.PopStar
                         findJewelsClick.Add(jew);
                         findJewelsNow.Add(rc);
                         canDec = true;
-                        FindCanDecJewels(jew, fromI, isAutoDetech);
+                        FindCanDecJewels(jew, fromI, isAutoDetect);
                     }
 
                 }
@@ -860,7 +860,7 @@ namespace MelraRel.PopStar
             variableBank.tmpColumn = 10;
             variableBank.tmpCount = 100;
             findJewelsClick.Clear();
-            findJewelsAutoDetech.Clear();
+            findJewelsAutoDetect.Clear();
             variableBank.tonadoSoundStatus = false;
 
             variableBank.bonus = Config.MAX_BONUS;

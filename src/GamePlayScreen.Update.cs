@@ -567,7 +567,7 @@ namespace MelraRel.PopStar
 						else
 						{
 							newOver = FindCanDecJewels();
-							findJewelsAutoDetech.Clear();
+							findJewelsAutoDetect.Clear();
 						}
 						if(!newOver)
 						{

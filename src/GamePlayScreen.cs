@@ -93,7 +93,7 @@ namespace MelraRel.PopStar
         private List<RoundySprite> findJewelsClick 			// 找到的连接宝石的表现用list
             = new List<RoundySprite>();
         private List<RoundySprite> findJewelsClickBk;
-        private List<RoundySprite> findJewelsAutoDetech		// 找到的无可消除宝石的表现用list
+        private List<RoundySprite> findJewelsAutoDetect		// 找到的无可消除宝石的表现用list
             = new List<RoundySprite>();
         private int generateRow = 9;								// 新生成的宝石的所在列为第几行
         private List<int> findJewelsColumn 					// 填充用
