@@ -563,7 +563,7 @@ namespace MelraRel.PopStar
                 this.variableBank.steps += 1;
                 handleStepMove();
 
-                addCoinMinusPefect(500);
+                addCoinMinusEffect(500);
 
                 this.BompButton.Background = contentManager.Load<Texture2D>(@"Textures\GameScreen\btn_bomb");
                 variableBank.isBomb = false;

@@ -69,7 +69,7 @@ namespace MelraRel.PopStar
                         variableBank.steps++;
                         handleStepMove();
                         variableBank.coins -= bombPrice;
-                        addCoinMinusPefect(bombPrice);
+                        addCoinMinusEffect(bombPrice);
                         BompButton.Background = contentManager.Load<Texture2D>("Textures\\GameScreen\\btn_bomb");
                         variableBank.isBomb = false;
                         UndoButton.Enabled = true;
@@ -627,7 +627,7 @@ namespace MelraRel.PopStar
                 variableBank.coins = 0;
             }
             if(actualFees > 0){
-                addCoinMinusPefect(actualFees);
+                addCoinMinusEffect(actualFees);
             }
             int scoreStep = variableBank.scoreSteps[variableBank.scoreSteps.Count - 1];
             variableBank.scoreSteps.RemoveAt(variableBank.scoreSteps.Count - 1);

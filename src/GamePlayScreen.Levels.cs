@@ -254,7 +254,7 @@ namespace MelraRel.PopStar
             return canDec;
         }
 
-        public void addCoinMinusPefect(int coinCost)
+        public void addCoinMinusEffect(int coinCost)
         {
             int maxCoins = 2 + coinCost / 5;
 

@@ -507,7 +507,7 @@ namespace MelraRel.PopStar
             }
 
             if (coinAdvance > 0)
-                p.addCoinMinusPefect(coinAdvance);
+                p.addCoinMinusEffect(coinAdvance);
 
             int scoreStep = variableBank.scoreSteps[variableBank.scoreSteps.Count - 1];
 
