@@ -282,7 +282,7 @@ namespace MelraRel.PopStar
                     coinsV = 0;
                 }
                 int coinsReturn = variableBank.coinsSteps[variableBank.coinsSteps.Count - 1];
-                p.setUndoLableInfo();
+                p.setUndoLabelInfo();
                 if (coinsV <= variableBank.coins)
                 {
                     p.resetJewels(GameState.Undo);

@@ -382,7 +382,7 @@ namespace MelraRel.PopStar
                 }
                 else if (variableBank.lastState == GameState.Undo)
                 {
-                    setUndoLableInfo();
+                    setUndoLabelInfo();
                 }
 
                 variableBank.state = variableBank.lastState;
@@ -399,7 +399,7 @@ namespace MelraRel.PopStar
                 }
                 else if (variableBank.lastState == GameState.Undo)
                 {
-                    setUndoLableInfo();
+                    setUndoLabelInfo();
                 }
             }
             else

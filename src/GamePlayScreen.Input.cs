@@ -688,11 +688,11 @@ namespace MelraRel.PopStar
             ButtonLayer.Enabled = false;
             variableBank.state = GameState.Undo;
             variableBank.maskAlpha = 1.0f;
-            setUndoLableInfo();
+            setUndoLabelInfo();
 
         }
 
-        public void setUndoLableInfo()
+        public void setUndoLabelInfo()
         {
             int coinStep = variableBank.coinsSteps[variableBank.scoreSteps.Count - 1];
             int needCoins = (int)(10 * Math.Pow(2, variableBank.undoTimes));
