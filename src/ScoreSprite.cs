@@ -22,7 +22,7 @@ namespace MelraRel.PopStar
         /// <summary>
         /// 字体居中的轴心
         /// </summary>
-        private Vector2 Orgin;
+        private Vector2 Origin;
 
         /// <summary>
         /// 飞行的速度
@@ -62,7 +62,7 @@ namespace MelraRel.PopStar
             this.font = font;
             this.c = c;
 
-            Orgin = font.MeasureString(score) / 2;
+            Origin = font.MeasureString(score) / 2;
             Position = position;
             vSpeed = (Config.scorePosition - position) / 1000f * 4;
             Vector2 direction = vSpeed;
@@ -119,7 +119,7 @@ namespace MelraRel.PopStar
         public void Draw(AESpriteBatch spriteBatch, TimeSpan elapsedTime, TimeSpan totalTime)
         {
             spriteBatch.DrawString(font, score, Position,
-                    c * alpha, 0, Orgin, scale, SpriteEffects.None, 0);
+                    c * alpha, 0, Origin, scale, SpriteEffects.None, 0);
         }
 
     }

@@ -20,7 +20,7 @@ namespace MelraRel.PopStar
 
         float posY;
 
-        Vector2 Orgin;
+        Vector2 Origin;
 
         Color c;
 
@@ -49,9 +49,9 @@ namespace MelraRel.PopStar
         public ScoreTotalSprite(String score, Vector2 position, float targetY, float keepTime, SpriteFont font, Color c)
         {
 
-            Vector2 orginVector = font.MeasureString(score);
-            float textWidth = orginVector.X;
-            textHeight = orginVector.Y;
+            Vector2 textSize = font.MeasureString(score);
+            float textWidth = textSize.X;
+            textHeight = textSize.Y;
             float tempX = position.X;
             float tempY = position.Y;
             // 不超出屏幕的右侧
@@ -68,11 +68,11 @@ namespace MelraRel.PopStar
             this.score = score;
             this.c = c;
 
-            Orgin = orginVector / 2;
+            Origin = textSize / 2;
             // 不超出屏幕的左侧
-            if (position.X - Orgin.X < 0)
+            if (position.X - Origin.X < 0)
             {
-                Position = new Vector2(Orgin.X + 5, tempY);
+                Position = new Vector2(Origin.X + 5, tempY);
             }
             else
             {
@@ -133,7 +133,7 @@ namespace MelraRel.PopStar
             if (keepTimeNow > keepTime)
             {
                 spriteBatch.DrawString(font, score, Position,
-                    c * alpha, 0f, Orgin - new Vector2(2, 0), Scale, SpriteEffects.None, 0);
+                    c * alpha, 0f, Origin - new Vector2(2, 0), Scale, SpriteEffects.None, 0);
             }
         }
     }
