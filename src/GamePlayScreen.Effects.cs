@@ -715,7 +715,7 @@ namespace MelraRel.PopStar
         }
 
         private void InitElectricEffectSpe(int index, Vector2 startPosition, Vector2 endPosition) {
-            electricEffectSpe[index] = new ElectricEffect(((Game)(Context as AEGame)).GraphicsDevice, electricPointTextures);
+            electricEffectSpe[index] = new ElectricEffect((Context as AEGame).GraphicsDevice, electricPointTextures);
             electricEffectSpe[index].Density = 5;
             electricEffectSpe[index].EffectType = ElectricEffectType.Bezier;
 
