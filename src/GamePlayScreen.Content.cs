@@ -114,7 +114,7 @@ namespace MelraRel.PopStar
             this.variableBank.GameMode = PopStarGame.Current.GameModes[0];
 
             variableBank.moveColumnCount = 0;
-            variableBank.tmpColumn = 10;
+            variableBank.tmpColumn = COLUMN;
             this.isTargetScoreHandle = false;
 
             fallControl = new TimeControl();

@@ -857,7 +857,7 @@ namespace MelraRel.PopStar
             generateRow = 9;
 
             variableBank.moveColumnCount = 0;
-            variableBank.tmpColumn = 10;
+            variableBank.tmpColumn = COLUMN;
             variableBank.tmpCount = 100;
             findJewelsClick.Clear();
             findJewelsAutoDetect.Clear();
