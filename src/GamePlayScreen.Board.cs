@@ -602,7 +602,7 @@ namespace MelraRel.PopStar
                 else if (generateRow == 8 && generateCol == 0)
                 {
                     int roundyIndexBottom = getRoundyIndex(jewels_bk[generateRow + 1, 0]);
-                    roundyIndex = getIndex(roundyNum, roundyIndexBottom, 0.9f);
+                    roundyIndex = getIndex(roundyNum, roundyIndexBottom, DISAPPEAR_RATE_V_MIN);
                 }
                 else if (generateCol > 1)
                 {
@@ -610,7 +610,7 @@ namespace MelraRel.PopStar
                     int roundyIndexPre2 = getRoundyIndex(jewels_bk[generateRow, generateCol - 2]);
                     if (roundyIndexPre1 == roundyIndexPre2)
                     {
-                        roundyIndex = getIndex(roundyNum, roundyIndexPre1, 0.9f);
+                        roundyIndex = getIndex(roundyNum, roundyIndexPre1, DISAPPEAR_RATE_H_MIN);
                     }
                     else
                     {
@@ -620,7 +620,7 @@ namespace MelraRel.PopStar
                 else
                 {
                     int roundyIndexPre1 = getRoundyIndex(jewels_bk[generateRow, generateCol - 1]);
-                    roundyIndex = getIndex(roundyNum, roundyIndexPre1, 0.9f);
+                    roundyIndex = getIndex(roundyNum, roundyIndexPre1, DISAPPEAR_RATE_H_MIN);
                 }
             }
             #endregion
@@ -633,7 +633,7 @@ namespace MelraRel.PopStar
                     int roundyIndexBottom2 = getRoundyIndex(jewels_bk[generateRow + 2, generateCol]);
                     if (roundyIndexBottom1 == roundyIndexBottom2)
                     {
-                        roundyIndex = getIndex(roundyNum, roundyIndexBottom1, 0.9f);
+                        roundyIndex = getIndex(roundyNum, roundyIndexBottom1, DISAPPEAR_RATE_V_MIN);
                     }
                     else
                     {
@@ -651,40 +651,40 @@ namespace MelraRel.PopStar
                     {
                         if (roundyIndexBottom1 != roundyIndexPre1)
                         {
-                            roundyIndex = getIndexByRegion(0.9f, 0.9f, roundyNum, roundyIndexBottom1, roundyIndexPre1);
+                            roundyIndex = getIndexByRegion(DISAPPEAR_RATE_V_MIN, DISAPPEAR_RATE_H_MIN, roundyNum, roundyIndexBottom1, roundyIndexPre1);
                         }
                         else
                         {
-                            roundyIndex = getIndex(roundyNum, roundyIndexPre1, 0.9f);
+                            roundyIndex = getIndex(roundyNum, roundyIndexPre1, DISAPPEAR_RATE_H_MIN);
                         }
                     }
                     else if (roundyIndexBottom1 == roundyIndexBottom2 && roundyIndexPre1 != roundyIndexPre2)
                     {
                         if (roundyIndexBottom1 == roundyIndexPre1)
                         {
-                            roundyIndex = getIndex(roundyNum, roundyIndexPre1, 0.9f);
+                            roundyIndex = getIndex(roundyNum, roundyIndexPre1, DISAPPEAR_RATE_H_MIN);
                         }
                         else
                         {
-                            roundyIndex = getIndexByRegion(0.9f, DISAPPEAR_RATE_H_MAX, roundyNum, roundyIndexBottom1, roundyIndexPre1);
+                            roundyIndex = getIndexByRegion(DISAPPEAR_RATE_V_MIN, DISAPPEAR_RATE_H_MAX, roundyNum, roundyIndexBottom1, roundyIndexPre1);
                         }
                     }
                     else if (roundyIndexBottom1 != roundyIndexBottom2 && roundyIndexPre1 == roundyIndexPre2)
                     {
                         if (roundyIndexBottom1 == roundyIndexPre1)
                         {
-                            roundyIndex = getIndex(roundyNum, roundyIndexPre1, 0.9f);
+                            roundyIndex = getIndex(roundyNum, roundyIndexPre1, DISAPPEAR_RATE_H_MIN);
                         }
                         else
                         {
-                            roundyIndex = getIndexByRegion(DISAPPEAR_RATE_V_MAX, 0.9f, roundyNum, roundyIndexBottom1, roundyIndexPre1);
+                            roundyIndex = getIndexByRegion(DISAPPEAR_RATE_V_MAX, DISAPPEAR_RATE_H_MIN, roundyNum, roundyIndexBottom1, roundyIndexPre1);
                         }
                     }
                     else
                     {
                         if (roundyIndexBottom1 == roundyIndexPre1)
                         {
-                            roundyIndex = getIndex(roundyNum, roundyIndexPre1, 0.9f);
+                            roundyIndex = getIndex(roundyNum, roundyIndexPre1, DISAPPEAR_RATE_H_MIN);
                         }
                         else
                         {
