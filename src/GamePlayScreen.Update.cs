@@ -284,10 +284,10 @@ namespace MelraRel.PopStar
 						variableBank.starFrame += 1;
 					}
 				}
-				for(int col = 0; col < 10; col++)
+				for(int col = 0; col < COLUMN; col++)
 				{
 					disappearJewelsListInColumn.Clear();
-					for(int row = 0; row < 10; row++)
+					for(int row = 0; row < ROW; row++)
 					{
 						RoundySprite jew = jewels_[row, col];
 						if(jew != null && jew.isBeginFalling && !jew.isFallingHandled)
@@ -329,9 +329,9 @@ namespace MelraRel.PopStar
 					}
 				}
 				bool result = false;
-				for(int col = 0; col < 10; col++)
+				for(int col = 0; col < COLUMN; col++)
 				{
-					for(int row = 0; row < 10; row++)
+					for(int row = 0; row < ROW; row++)
 					{
 						RoundySprite jew = jewels_[row, col];
 						if(jew != null)
@@ -488,7 +488,7 @@ namespace MelraRel.PopStar
 				{
 					bool ifChanged = false;
 					bool ifMoved = false;
-					for(int col = 0; col < 10; col++)
+					for(int col = 0; col < COLUMN; col++)
 					{
 						for(int row = 9; row >= 0; row--)
 						{
@@ -516,7 +516,7 @@ namespace MelraRel.PopStar
 					}
 					if(!ifChanged && !result && variableBank.moveColumnCount > 0)
 					{
-						for(int col = 0; col < 10; col++)
+						for(int col = 0; col < COLUMN; col++)
 						{
 							for(int row = 9; row >= 0; row--)
 							{
@@ -686,9 +686,9 @@ namespace MelraRel.PopStar
 								variableBank.effectKeepTime = 0;
 								variableBank.effectKeepTimeNow = 0;
 								int index = 1;
-								for(int col = 0; col < 10; col++)
+								for(int col = 0; col < COLUMN; col++)
 								{
-									for(int row = 0; row < 10; row++)
+									for(int row = 0; row < ROW; row++)
 									{
 										if(jewels_[row, col] != null)
 										{
