@@ -53,7 +53,7 @@ namespace MelraRel.PopStar
                     SaveMeLayer.Draw(spriteBatch, elapsedTime, totalTime);
                     spriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, ScreenManager.Current.ScissorTestEnabledRasterizerState, null, TransformMatrix);
                     spriteBatch.Draw(progressBk, progressVec, Color.White);
-                    spriteBatch.Draw(progressFr, progressVec, Vector2.Zero.ToRectangle((int)(150 - variableBank.effectKeepTime * 150f / 5000f), 36), Color.White);
+                    spriteBatch.Draw(progressFr, progressVec, Vector2.Zero.ToRectangle((int)(150 - variableBank.effectKeepTime * 150f / SAVEME_KEEP_TIME), 36), Color.White);
 
                     spriteBatch.DrawLine(BrushType.Solid, Color.White, 2, new Vector2(228, SaveMeLayer.Position.Y + 173), new Vector2(228, -1));
                     spriteBatch.DrawLine(BrushType.Solid, Color.White, 2, new Vector2(351, SkipButton.Position.Y + 8), new Vector2(351, -1));
