@@ -368,7 +368,7 @@ namespace MelraRel.PopStar
             {
                 if (fallControl.Run(elapsedTime))
                 {
-                    for (int i = 0; i < 10; i++)
+                    for (int i = 0; i < COLUMN; i++)
                     {
                         jewelsCheck[generateRow, i] = false;
 
@@ -739,9 +739,9 @@ namespace MelraRel.PopStar
         private bool FindCanDecJewels()
         {
 
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < ROW; i++)
             {
-                for (int j = 0; j < 10; j++)
+                for (int j = 0; j < COLUMN; j++)
                 {
                     jewelsCheck[i, j] = false;
                 }

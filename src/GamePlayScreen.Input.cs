@@ -118,9 +118,9 @@ namespace MelraRel.PopStar
                 {
                     HasClick = true;
                     findJewelsNow.Clear();
-                    for (int i = 0; i < 10; i++)
+                    for (int i = 0; i < ROW; i++)
                     {
-                        for (int j = 0; j < 10; j++)
+                        for (int j = 0; j < COLUMN; j++)
                         {
                             jewelsCheck[i, j] = false;
                         }
@@ -356,7 +356,7 @@ namespace MelraRel.PopStar
             foreach (int col in findJewelsColumn)
             {
                 bool isColoumnEmpty = true;
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < ROW; i++)
                 {
                     RoundySprite rs = jewels_[i, col];
                     if (rs != null && !rs.isDispearing)
@@ -369,7 +369,7 @@ namespace MelraRel.PopStar
                 {
                     variableBank.moveColumnCount++;
                     variableBank.tmpColumn--;
-                    for (int i = col + 1;i<10;i++)
+                    for (int i = col + 1;i<COLUMN;i++)
                     {
                         for (int j = 9; j >= 0; j--)
                         {
@@ -381,12 +381,12 @@ namespace MelraRel.PopStar
                     }
                 }
             }            
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < COLUMN; i++)
             {
                 if (findJewelsColumn.Contains(i))
                 {
                     List<RoundySprite> rsList = findJewelsRowFalling[findJewelsColumn.IndexOf(i)];
-                    for (int j = 0; j < 10; j++)
+                    for (int j = 0; j < ROW; j++)
                     {
                         RoundySprite rs = jewels_[j, i];
                         if (rs != null && !rs.isDispearing)
@@ -407,7 +407,7 @@ namespace MelraRel.PopStar
                 }
                 else
                 {
-                    for (int j = 0; j < 10; j++)
+                    for (int j = 0; j < ROW; j++)
                     {
                         RoundySprite rs = jewels_[j, i];
                         if (rs != null  && !rs.isDispearing)
@@ -569,9 +569,9 @@ namespace MelraRel.PopStar
         {
             int stp = variableBank.steps - 1;
             jewels_ = new RoundySprite[ROW, COLUMN];
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < COLUMN; i++)
             {
-                for (int j = 0; j < 10; j++)
+                for (int j = 0; j < ROW; j++)
                 {
                     List<Vector3> tem = variableBank.jewSteps[j][i];
                     if (tem.Count == variableBank.steps + 1)

@@ -822,11 +822,11 @@ namespace MelraRel.PopStar
 
             variableBank.jewSteps = new List<Vector3>[10][];
 
-            for (var i = 0; i < 10; i++)
+            for (var i = 0; i < ROW; i++)
             {
                 var iArray = new List<Vector3>[10];
 
-                for (var j = 0; j < 10; j++)
+                for (var j = 0; j < COLUMN; j++)
                 {
                     iArray[j] = new List<Vector3>();
                     iArray[j].Add(new Vector3(i, j, 0));
@@ -974,9 +974,9 @@ namespace MelraRel.PopStar
             {
                 var indexList = new List<int>();
 
-                for (var i = 0; i < 10; i++)
+                for (var i = 0; i < ROW; i++)
                 {
-                    for (var j = 0; j < 10; j++)
+                    for (var j = 0; j < COLUMN; j++)
                     {
                         if (jewels_[i, j] != null)
                         {
@@ -998,9 +998,9 @@ namespace MelraRel.PopStar
 
                 index = 0;
 
-                for (var i = 0; i < 10; i++)
+                for (var i = 0; i < ROW; i++)
                 {
-                    for (var j = 0; j < 10; j++)
+                    for (var j = 0; j < COLUMN; j++)
                     {
                         int jewIndex = i * 10 + j;
 

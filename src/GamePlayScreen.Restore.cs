@@ -16,9 +16,9 @@ namespace MelraRel.PopStar
             jewels_bk = new RoundySprite[ROW, COLUMN];
             index = 0;
             variableBank.tmpCount = 0;
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < ROW; i++)
             {
-                for (int j = 0; j < 10; j++)
+                for (int j = 0; j < COLUMN; j++)
                 {
                     RoundyBank key = StateManager.Shared.Get<RoundyBank>(SAVE_STR + "_" + index.ToString());
                     if (key != null)
