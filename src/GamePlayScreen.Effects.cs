@@ -466,8 +466,8 @@ namespace MelraRel.PopStar
             for (int i = Config.scoreSpriteList.Count - 1; i >= 0; i--)
             {
                 ScoreSprite sTemp = Config.scoreSpriteList[i];
-                float tAlpha = sTemp.Update(elapsedTime);
-                if (tAlpha < 3)
+                float distance = sTemp.Update(elapsedTime);
+                if (distance < 3)
                 {
                     Config.scoreSpriteList.Remove(sTemp);
                 }
