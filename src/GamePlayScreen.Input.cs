@@ -355,17 +355,17 @@ namespace MelraRel.PopStar
             }
             foreach (int col in findJewelsColumn)
             {
-                bool isColoumnEmpty = true;
+                bool isColumnEmpty = true;
                 for (int i = 0; i < ROW; i++)
                 {
                     RoundySprite rs = jewels_[i, col];
                     if (rs != null && !rs.isDispearing)
                     {
-                        isColoumnEmpty = false;
+                        isColumnEmpty = false;
                         break;
                     }
                 }                
-                if (isColoumnEmpty)
+                if (isColumnEmpty)
                 {
                     variableBank.moveColumnCount++;
                     variableBank.tmpColumn--;
