@@ -19,9 +19,9 @@ namespace MelraRel.PopStar
 {
     public class MenuScreen : GameScreen
     {
-        private const int AAA_HOLD_Y = 50;
-        private const int AAA_DANCE_KEEP_TIME = 800;
-        private const int AAA_DANCE_STOP_TIME = 800;
+        private const int DANCE_HOLD_Y = 50;
+        private const int DANCE_KEEP_TIME = 800;
+        private const int DANCE_STOP_TIME = 800;
         #region Field
         ContentManager contentManager;
 
@@ -598,7 +598,7 @@ namespace MelraRel.PopStar
                 {
                     fallingSpeed = 3000 - 20 * elapsedTime.Milliseconds * elapsedTime.Milliseconds / 1000f / 1000f;
                     popRoundy.Position += new Vector2(0, fallingSpeed * elapsedTime.Milliseconds / 1000f);
-                    if (popRoundy.Position.Y > AAA_HOLD_Y)
+                    if (popRoundy.Position.Y > DANCE_HOLD_Y)
                     {
                         isOnPosition = true;
                         holdTime = 0;
@@ -610,19 +610,19 @@ namespace MelraRel.PopStar
                     holdTime += elapsedTime.Milliseconds;
                     if (!isHolded)
                     {
-                        if (holdTime <AAA_DANCE_KEEP_TIME)
+                        if (holdTime <DANCE_KEEP_TIME)
                         {
-                            popRoundy.Position = new Vector2(83,AAA_HOLD_Y);
+                            popRoundy.Position = new Vector2(83,DANCE_HOLD_Y);
                             for(int i = 0;i < Config.Vector2s.Count;i ++)
                             {
-                                popRoundy.Position += Maths.Bernstein(i, Config.Vector2s.Count - 1, holdTime / AAA_DANCE_KEEP_TIME) * Config.Vector2s[i];
+                                popRoundy.Position += Maths.Bernstein(i, Config.Vector2s.Count - 1, holdTime / DANCE_KEEP_TIME) * Config.Vector2s[i];
                             }
                         }
                         else
                         {
                             isHolded = true;
                         }
-                        if (holdTime > AAA_DANCE_KEEP_TIME && Math.Abs(popRoundy.Position.Y - AAA_HOLD_Y) < 10)
+                        if (holdTime > DANCE_KEEP_TIME && Math.Abs(popRoundy.Position.Y - DANCE_HOLD_Y) < 10)
                         {
                             isHolded = true;
                         }

@@ -20,8 +20,8 @@ namespace MelraRel.PopStar
             Play
         }
 
-        private const int AAA_HOLD_Y = 0;
-        private const int AAA_DANCE_KEEP_TIME = 500;
+        private const int DANCE_HOLD_Y = 0;
+        private const int DANCE_KEEP_TIME = 500;
 
         private Layer buttonLayer;
         private ContentManager contentManager;
@@ -251,7 +251,7 @@ namespace MelraRel.PopStar
             {
                 fallingSpeed = 3000f - 20f * elapsedTime.Milliseconds * elapsedTime.Milliseconds / 1000f / 1000f;
                 buttonLayer.Position += new Vector2(0, fallingSpeed * elapsedTime.Milliseconds / 1000);
-                if (buttonLayer.Position.Y > AAA_HOLD_Y)
+                if (buttonLayer.Position.Y > DANCE_HOLD_Y)
                 {
                     isOnPosition = true;
                     holdTime = 0f;
@@ -260,7 +260,7 @@ namespace MelraRel.PopStar
             else
             {
                 holdTime += elapsedTime.Milliseconds;
-                if (holdTime > AAA_DANCE_KEEP_TIME)
+                if (holdTime > DANCE_KEEP_TIME)
                 {
                     if (IsCanceled)
                     {
@@ -279,12 +279,12 @@ namespace MelraRel.PopStar
                             buttonLayer.Position = Vector2.Zero;
                     }
                 }
-                else if (holdTime < AAA_DANCE_KEEP_TIME)
+                else if (holdTime < DANCE_KEEP_TIME)
                 {
                     buttonLayer.Position = Vector2.Zero;
                     for (int i = 0; i < Config.Vector2s.Count; i++)
                     {
-                        buttonLayer.Position += Maths.Bernstein(i, Config.Vector2s.Count - 1, holdTime / AAA_DANCE_KEEP_TIME) * Config.Vector2s[i];
+                        buttonLayer.Position += Maths.Bernstein(i, Config.Vector2s.Count - 1, holdTime / DANCE_KEEP_TIME) * Config.Vector2s[i];
                     }
                 }
             }
